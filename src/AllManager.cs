@@ -42,7 +42,7 @@ public class AllManager : MonoBehaviour
     public GameObject stage;
     public int score;
     /// <summary>The Select_Spe row of the card a practice run holds.</summary>
-    public int practiceCard;
+    public int practiceCard = 1;
 
     public Title title;
     public Select_Dif selectDif;

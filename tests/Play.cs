@@ -34,6 +34,13 @@ public static class Play
         return Host.Screen();
     }
 
+    /// <summary>Taps each key for one frame, with a frame of no key after it; returns the screen.</summary>
+    public static string Press(params string[] keys)
+    {
+        foreach (string key in keys) Keys(key, "");
+        return Host.Screen();
+    }
+
     public static string SaveJson()
     {
         string saved = File.ReadAllText(Path.Combine(Folder, "savedata.dat"));
