@@ -69,6 +69,7 @@ public static class Host
             text.Append("[" + go.name + "] " + (image.color.r < 1 ? "dim" : "lit"));
             if (go.transform.localScale.x != 1) text.Append(" x" + go.transform.localScale.x.ToString("0.##"));
             if (image.sprite != null) text.Append(" " + image.sprite.name);
+            if (image.color.a < 1) text.Append(" alpha " + image.color.a.ToString("0.##"));
             if (image.fillAmount != 1) text.Append(" fill " + image.fillAmount.ToString("0.##"));
             Vector3 position = go.transform.position;
             if (position.x != 0 || position.y != 0) text.Append(" at " + position);
@@ -85,7 +86,7 @@ public static class Host
         if (all == null) return "sound: none";
         AudioSource bgm = (AudioSource)typeof(SoundController).GetField("bgmSource", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(all.soundController);
         AudioSource se = (AudioSource)typeof(SoundController).GetField("soundEffectSource", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(all.soundController);
-        string line = "sound: bgm " + (bgm.isPlaying && bgm.clip != null ? bgm.clip.name : "none") + " at " + Mathf.FloorToInt(bgm.volume * 100 + 0.5f) + "%, se at " + Mathf.FloorToInt(se.volume * 100 + 0.5f) + "%";
+        string line = "sound: bgm " + (bgm.isPlaying && bgm.clip != null ? bgm.clip.name + " " + bgm.time.ToString("0.0") + "s" : "none") + " at " + Mathf.FloorToInt(bgm.volume * 100 + 0.5f) + "%, se at " + Mathf.FloorToInt(se.volume * 100 + 0.5f) + "%";
         if (soundsShown > se.OneShots.Count) soundsShown = 0;
         if (se.OneShots.Count > soundsShown)
             line += ", played " + string.Join(" ", se.OneShots.Skip(soundsShown).Select(c => c.name));
@@ -100,6 +101,7 @@ public static class Host
         if (player == null) return null;
         var line = new StringBuilder();
         line.Append("field: player (" + player.GetPositionX().ToString("0.#") + ", " + player.GetPositionY().ToString("0.#") + ")");
+        if (player.GetComponent<SpriteRenderer>().color.r < 1) line.Append(" blinking");
         line.Append(" lives " + player.GetPlayers() + " bombs " + player.GetBombs());
         foreach (Enemy enemy in Engine.FindAll<Enemy>())
         {
@@ -110,7 +112,12 @@ public static class Host
         int bullets = Engine.FindAll<Bullet_Enemy>().Count(b => b.gameObject.activeInHierarchy && !b.deletedFlag);
         int lasers = Engine.FindAll<Laser_Enemy>().Count(b => b.gameObject.activeInHierarchy);
         int items = Engine.FindAll<Item>().Count(b => b.gameObject.activeInHierarchy && !b.deletedFlag);
-        line.Append(" | bullets " + bullets + " lasers " + lasers + " items " + items);
+        int markers = Engine.SceneObjects().Count(o => o.name == "waitEffect(Clone)");
+        line.Append(" | bullets " + bullets + " markers " + markers + " lasers " + lasers + " items " + items);
+        var shots = Engine.FindAll<Bullet>().Where(b => (b is Bullet_Player || b is Laser_Player) && b.gameObject.activeInHierarchy && !b.deletedFlag);
+        // A player's shot is known by its sprite, "bullet<id>_<n>".
+        var kinds = shots.GroupBy(b => b.GetComponent<SpriteRenderer>().sprite.name.Split('_')[0]).OrderBy(g => g.Key, StringComparer.Ordinal);
+        line.Append(" | shots" + string.Concat(kinds.Select(g => " " + g.Count() + " " + g.Key)));
         return line.ToString();
     }
 }

@@ -315,8 +315,8 @@ public abstract class StageBasic : MonoBehaviour
         Laser_Enemy obj = (BulletSetting(newObj, speed, angle, bulletId, natureData, spriteId, 0, 0)).gameObject.GetComponent<Laser_Enemy>();
         obj.SetShape(width, length, shape);
         obj.feedoutTime = feedoutTime;
-        obj.SetTime(duration);
         obj.wait = waitTime;//レーザーの待機時間は攻撃判定のみに適応されます
+        obj.SetTime(duration);
         return obj;
     }
 

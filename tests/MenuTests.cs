@@ -12,7 +12,7 @@ public class MenuTests
         string later = Play.Keys("x30");
         Assert.Contains("[gameStart] lit x1.1", later);
         Assert.Contains("[quit] dim", later);
-        Assert.Contains("sound: bgm title at 100%", later);
+        Assert.StartsWith("sound: bgm title ", Play.Line(later, "sound:"));
         Assert.NotEqual(Play.Line(first, "[tile] lit background at"), Play.Line(later, "[tile] lit background at"));
         Assert.Empty(Engine.Errors);
     }
@@ -70,7 +70,7 @@ public class MenuTests
         Assert.DoesNotContain("[A]", screen);
         Play.Press("UpArrow", "Z");
         Assert.Contains("\"shot\":[0,1,2,6]", Play.SaveJson());
-        Assert.Contains("field: player (223.5, 402.2) lives 2 bombs 3", Play.Keys("x3"));
+        Assert.Contains("field: player (223.5, 402.2) blinking lives 2 bombs 3", Play.Keys("x3"));
         Assert.Equal(new[] { 1, 2, 6 }, Play.Manager().shotId);
     }
 
@@ -107,13 +107,13 @@ public class MenuTests
         Play.Press("UpArrow", "UpArrow", "Z", "DownArrow", "DownArrow");
         string screen = Play.Press("LeftArrow", "LeftArrow", "DownArrow", "LeftArrow");
         Assert.Contains("bgm1: 80", screen);
-        Assert.Contains("sound: bgm title at 80%, se at 90%", screen);
+        Assert.Contains("at 80%, se at 90%", Play.Line(screen, "sound:"));
         Assert.Contains("size1: 960x720", Play.Press("UpArrow", "UpArrow", "UpArrow", "RightArrow"));
         Assert.Equal(960, Screen.width);
         Play.Press("DownArrow", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Z");
         Assert.Contains("\"config\":[1,0,80,90]", Play.SaveJson());
         Play.Restart();
-        Assert.Contains("sound: bgm title at 80%, se at 90%", Play.Keys(""));
+        Assert.Contains("at 80%, se at 90%", Play.Line(Play.Keys(""), "sound:"));
     }
 
     [Fact]

@@ -41,6 +41,52 @@ public static class Play
         return Host.Screen();
     }
 
+    /// <summary>Runs frames with these keys held until the screen shows the text; returns that screen.</summary>
+    public static string Until(string text, int frames, string keys = "")
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            string screen = Keys(keys);
+            if (screen.Contains(text)) return screen;
+        }
+        Assert.Fail("not shown within " + frames + " frames: " + text + "\n" + Host.Screen());
+        return null;
+    }
+
+    /// <summary>
+    /// From the title: a run (or a practice of the card on that Select_Spe row) on this difficulty with these
+    /// choices of main shot, slow-mode shot and bomb (0-3 each), then the frames until the player stands ready.
+    /// </summary>
+    public static string StartRun(int difficulty, int main, int slow, int bomb, int practiceRow = -1)
+    {
+        if (practiceRow >= 0) Press("DownArrow");
+        Press("Z");
+        Times("DownArrow", difficulty);
+        Press("Z");
+        if (practiceRow >= 0)
+        {
+            Times("DownArrow", practiceRow - Manager().practiceCard);
+            Press("Z");
+        }
+        foreach (int choice in new[] { main, slow, bomb })
+        {
+            Times("DownArrow", choice);
+            Press("Z");
+        }
+        return Keys("x40");
+    }
+
+    static void Times(string key, int count)
+    {
+        for (int i = 0; i < count; i++) Press(key);
+    }
+
+    /// <summary>The current stage of the run, as the GameScene holds it.</summary>
+    public static StageBasic Stage()
+    {
+        return Manager().stage.GetComponent<StageBasic>();
+    }
+
     public static string SaveJson()
     {
         string saved = File.ReadAllText(Path.Combine(Folder, "savedata.dat"));

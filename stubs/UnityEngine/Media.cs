@@ -57,15 +57,23 @@ namespace UnityEngine
         public AudioClip(string name) { this.name = name; }
     }
 
-    /// <summary>Keeps the clip it plays and a list of the one-shots, so a host can show them.</summary>
+    /// <summary>
+    /// Keeps the clip it plays, how long it has played (frames at 60 a second) and a list of the one-shots, so a
+    /// host can show them.
+    /// </summary>
     public class AudioSource : Component
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float time;
         public bool isPlaying;
+        int startFrame;
         readonly List<AudioClip> oneShots = new List<AudioClip>();
 
+        public float time
+        {
+            get { return isPlaying ? (Time.frameCount - startFrame) / 60f : 0f; }
+            set { startFrame = Time.frameCount - (int)(value * 60f); }
+        }
         public IReadOnlyList<AudioClip> OneShots { get { return oneShots; } }
         public void Play() { isPlaying = true; time = 0; }
         public void Stop() { isPlaying = false; }
