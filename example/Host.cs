@@ -88,8 +88,10 @@ public static class Host
         AudioSource se = (AudioSource)typeof(SoundController).GetField("soundEffectSource", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(all.soundController);
         string line = "sound: bgm " + (bgm.isPlaying && bgm.clip != null ? bgm.clip.name + " " + bgm.time.ToString("0.0") + "s" : "none") + " at " + Mathf.FloorToInt(bgm.volume * 100 + 0.5f) + "%, se at " + Mathf.FloorToInt(se.volume * 100 + 0.5f) + "%";
         if (soundsShown > se.OneShots.Count) soundsShown = 0;
-        if (se.OneShots.Count > soundsShown)
-            line += ", played " + string.Join(" ", se.OneShots.Skip(soundsShown).Select(c => c.name));
+        // The effects since the last screen, the last 12 of them at most.
+        int count = se.OneShots.Count - soundsShown;
+        if (count > 0)
+            line += ", played " + (count > 12 ? "... " : "") + string.Join(" ", se.OneShots.Skip(Math.Max(soundsShown, se.OneShots.Count - 12)).Select(c => c.name));
         soundsShown = se.OneShots.Count;
         return line;
     }
