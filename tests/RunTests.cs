@@ -1,9 +1,45 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 public class RunTests
 {
+    /// <summary>
+    /// Keys of a run that captures the spell card: a letter a frame (a-i shot and a direction, j-r the same slow, s no
+    /// key), with a count for repeats.
+    /// </summary>
+    const string CaptureRun =
+        "d23mnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdm" +
+        "nenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenm" +
+        "dmnenmdmnenmdmnenmdmnenmdmnenmdmnenmdmnenm2a8n9md5ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2am2a3na2ma2n9a4n9" +
+        "a4n8ama2n9amd15mnen10en3ama2n10a3n9ama2n10a4n9a4n9md15m2an4e3n8m2an10a4n9a4ncnci3c2gd4bd3f9d16glqhqp" +
+        "gpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqh" +
+        "qpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgp" +
+        "qhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqp" +
+        "gpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqh" +
+        "qpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgp" +
+        "qhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqp" +
+        "gpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqh" +
+        "qpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqp3aq2ap2aq2ap2aq2arpmoqnrpmoqnrpmoqnrpmoqnrpm" +
+        "oqnrpmoqnrpmoqnrpmoqnrpmoqnrpmkqnrpmoan5a2ma2n9ama2n9ad10ae2ad2ae2ad2ae2am2an4am2an10a4n8ama2n10a3n9" +
+        "ama2n9amd15mpaqne3n10a3n9ama2n6d20ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2" +
+        "ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2am3an6e2n3e2n3e2n3e2n3e2n3e2n3e2n3e2c2lg2df6dg2abheiceh2ec2hg" +
+        "ec2df4bkgcnh2lcegpdf2bklcrh2eicnh3eibcieicg2d3f3b2krc2he2hcbcei3g2d3f4b2kri2qb2ifb2dg6df2dg2ab2e2i3e" +
+        "h2ncih3eiqb3fdg7df2mpl2kqe3nrn2e3q2niqb3fdg5d18p2akqni2h3i3h2nc2hreiep3am3amof3okarn4a4n9ad4man6e3n4" +
+        "e2n3e2n3eicbgic2gdf7d2m2a3ma2rn8a3q2n2e2nr2ad4m2okri2h2bqike2qkf2dg4cdo2ar2n5aoqnr2nh2eh2qbh2b4d4g14" +
+        "mokqnr2e2n3e2n3e2nrh7b3f2d4g2d2plrn3k2nad2g8c2gqhplelpan3e6n3ec2lg2qp3aq2n2rclp2aqpglgqpnl2pdf16op2l" +
+        "nqne2n3e3bqkf2odg6df2dg2df2dg2df2dgiehfdgiehfdgiehfdgiehfdgiehfdgiehfdgiehfdgiehfdgiehfdgiehbac2nh3i" +
+        "3h3i3bhei2ehbni2eh2ei2nb2ie2i2ec3gdf4b2kri2eb2ekfodg5df2olinq3iqe3qkifeb2dg5mf2ri2qb2qo2dg4d11fklc2h" +
+        "leieg2pd6f2b3qrclkbklclkbklclkbklc2bhe6nrne2n3e2n3e2n3e2n3e2n3e2nb3fdg2cdi3eb3fdg5df2dg2df2dg2df2dg2" +
+        "mobkcieh2ni2ehbni3h3i3h2bi3eh2einb3fd4g6df2dg2df2mgcnb2ei3h2bi3eh2ei2nb2ef2og5pkbhi3eh2nc2he3c2gdf6m" +
+        "c2ab2ni2eh2eic3pd2f5d15p2m2qn6e2n3e2n3e2n3e3n4e2n3e2c3lgdf7dg2df2dcgah2qrcih3ei2eh2nciehc3lm2f6dg2df" +
+        "2dgpaq2nr2n2h2i3h3cieh2eqb2om2pgc2plaq2ar2d5o2arn2qei2h2bqko2a2g2l3rnqn2a5n4i6c3gd6f4d4mokqn2r2l2paq" +
+        "n4l2paq2n2lr2gpf6b3h2n2e3i2h3i3hchi3c2gd2g3d3o2kqn3hnc2gdbdhpec2df3okq2n3l2na2nqn3l3pg2hprgng2padf3b" +
+        "6f5d18lreqomprnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnk2ar3eh2cieh2" +
+        "ei2nh2eicnh3i3h3i3bhei2ehb2ko2dg5pkbqgcrpd2f3dg2df2dg2mfonrn2qei2bhei2qb2qodg4mfonrn2e3n4e2n3e2n3e2n" +
+        "3c3pdf6dg2dfklcrh3i2chgeced2f4dg2df2dg2df2dg2df2olcrh2eicnh3ei2eh2ncieh2eicnh3i3h3ib3fdg7df2opcrbhei" +
+        "2eh2rc2hreieg2pfob3kiokef2dg4d11o2al2qh";
     static string Field(string screen) { return Play.Line(screen, "field:"); }
 
     [Fact]
@@ -116,5 +152,32 @@ public class RunTests
         Assert.Contains("\"saveOtherData_play\":[0,0,1,", save);
         Assert.Contains("[gameStart] lit", Play.Press("Z"));
         Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ASpellCardCapturedWithoutDyingGivesItsBonusAndIsKept()
+    {
+        Play.Boot();
+        Play.Press("Z", "UpArrow", "RightArrow", "RightArrow", "X");
+        Play.StartRun(0, 1, 1, 0);
+        string[] directions = { "", "LeftArrow", "RightArrow", "UpArrow", "DownArrow", "UpArrow LeftArrow", "UpArrow RightArrow", "DownArrow LeftArrow", "DownArrow RightArrow" };
+        string screen = "";
+        foreach (Match step in Regex.Matches(CaptureRun, "([a-s])([0-9]*)"))
+        {
+            int code = step.Groups[1].Value[0] - 'a';
+            string keys = code == 18 ? "" : "Z " + (code >= 9 ? "LeftShift " : "") + directions[code % 9];
+            screen = Play.Keys(keys + " x" + (step.Groups[2].Value == "" ? "1" : step.Groups[2].Value));
+        }
+        Assert.Contains(" se9", Play.Line(screen, "sound:"));
+        Assert.Contains("spellCard: 01 / <color=#FF0>01</color>", screen);
+        Assert.DoesNotContain("items 0 |", Field(screen));
+        Assert.Null(Play.Line(screen, "spellCardName"));
+        Assert.Contains("lives 2 bombs 3", Field(screen));
+        int score = Play.Manager().score;
+        // With 40 grazes or more in the card, the bonus is a whole life (effect 13) rather than a piece.
+        Play.Until(" se13", 90);
+        Assert.True(Play.Manager().score > score + 100000);
+        Play.Press("Escape", "UpArrow", "Z");
+        Assert.Contains("\"saveSpellCardHistory_get\":[0,0,0,0,1,0,", Play.SaveJson());
     }
 }
