@@ -105,6 +105,7 @@ public class MenuTests
     {
         Play.Boot();
         Play.Press("UpArrow", "UpArrow", "Z", "DownArrow", "DownArrow");
+        Assert.Contains("bgm1: 100", Play.Press("RightArrow"));
         string screen = Play.Press("LeftArrow", "LeftArrow", "DownArrow", "LeftArrow");
         Assert.Contains("bgm1: 80", screen);
         Assert.Contains("at 80%, se at 90%", Play.Line(screen, "sound:"));

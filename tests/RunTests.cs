@@ -138,6 +138,10 @@ public class RunTests
         Assert.Contains("name: A<color=#ffffff>_</color>", Play.Keys(""));
         Play.Press("RightArrow", "Z");
         Assert.Contains("name: AB<color=#ffffff>_</color>", Play.Keys(""));
+        Play.Press("X");
+        Assert.Contains("name: A<color=#ffffff>_</color>", Play.Keys(""));
+        Play.Press("Z");
+        Assert.Contains("name: AB<color=#ffffff>_</color>", Play.Keys(""));
         Assert.Contains("key (91): END\n", Play.Press("UpArrow", "LeftArrow", "LeftArrow").Replace("\r", ""));
         Play.Press("Z");
         screen = Play.Keys("");
