@@ -84,8 +84,8 @@ public static class Host
     {
         AllManager all = Engine.FindAll<AllManager>().FirstOrDefault();
         if (all == null) return "sound: none";
-        AudioSource bgm = (AudioSource)typeof(SoundController).GetField("bgmSource", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(all.soundController);
-        AudioSource se = (AudioSource)typeof(SoundController).GetField("soundEffectSource", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(all.soundController);
+        AudioSource bgm = all.transform.Find("BGM").GetComponent<AudioSource>();
+        AudioSource se = all.transform.Find("SE").GetComponent<AudioSource>();
         string line = "sound: bgm " + (bgm.isPlaying && bgm.clip != null ? bgm.clip.name + " " + bgm.time.ToString("0.0") + "s" : "none") + " at " + Mathf.FloorToInt(bgm.volume * 100 + 0.5f) + "%, se at " + Mathf.FloorToInt(se.volume * 100 + 0.5f) + "%";
         if (soundsShown > se.OneShots.Count) soundsShown = 0;
         // The effects since the last screen, the last 12 of them at most.

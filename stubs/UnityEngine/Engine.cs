@@ -43,8 +43,7 @@ namespace UnityEngine
             QuitRequested = false;
             Errors.Clear();
             Time.frameCount = 0;
-            Input.SetKeys(new KeyCode[0]);
-            Input.SetKeys(new KeyCode[0]);
+            Input.Clear();
         }
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
@@ -330,6 +329,12 @@ namespace UnityEngine
     {
         static HashSet<KeyCode> held = new HashSet<KeyCode>();
         static HashSet<KeyCode> before = new HashSet<KeyCode>();
+
+        internal static void Clear()
+        {
+            held = new HashSet<KeyCode>();
+            before = new HashSet<KeyCode>();
+        }
 
         internal static void SetKeys(IEnumerable<KeyCode> keys)
         {
