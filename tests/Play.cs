@@ -98,6 +98,12 @@ public static class Play
         return Engine.FindAll<AllManager>().Single();
     }
 
+    /// <summary>The play field's line of the screen.</summary>
+    public static string Field(string screen)
+    {
+        return Line(screen, "field:");
+    }
+
     /// <summary>The line of the screen that starts with this.</summary>
     public static string Line(string screen, string start)
     {

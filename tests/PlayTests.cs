@@ -5,16 +5,14 @@ using Xunit;
 
 public class PlayTests
 {
-    static string Field(string screen) { return Play.Line(screen, "field:"); }
-
     [Fact]
     public void PlayerMovesFastOrSlowAndStaysInTheField()
     {
         Play.Boot();
         Play.StartRun(0, 0, 0, 0);
-        Assert.StartsWith("field: player (264, 402.2)", Field(Play.Keys("RightArrow x10")));
-        Assert.StartsWith("field: player (286.5, 402.2)", Field(Play.Keys("LeftShift RightArrow x10")));
-        Assert.StartsWith("field: player (40, 48)", Field(Play.Keys("UpArrow LeftArrow x150")));
+        Assert.StartsWith("field: player (264, 402.2)", Play.Field(Play.Keys("RightArrow x10")));
+        Assert.StartsWith("field: player (286.5, 402.2)", Play.Field(Play.Keys("LeftShift RightArrow x10")));
+        Assert.StartsWith("field: player (40, 48)", Play.Field(Play.Keys("UpArrow LeftArrow x150")));
     }
 
     [Theory]
@@ -27,12 +25,12 @@ public class PlayTests
         Play.Boot();
         Play.StartRun(0, main, slow, 0);
         Play.Keys("RightArrow", "Z");
-        string field = Field(Play.Keys("Z x150"));
+        string field = Play.Field(Play.Keys("Z x150"));
         Assert.Contains("boss 33650/35000", field);
         Assert.Contains(" bullet44", field);
         Assert.Contains(" " + mainSprite, field);
         Assert.DoesNotContain(" " + slowSprite, field.Substring(field.IndexOf("shots")).Replace(" " + mainSprite, ""));
-        Assert.Contains(" " + slowSprite, Field(Play.Keys("LeftShift Z x40")));
+        Assert.Contains(" " + slowSprite, Play.Field(Play.Keys("LeftShift Z x40")));
         Assert.NotEqual("0", Play.Line(Play.Keys(""), "score:").Substring(7));
     }
 
@@ -45,16 +43,16 @@ public class PlayTests
     {
         Play.Boot();
         Play.StartRun(0, 0, 0, bomb);
-        string before = Field(Play.Keys("x100"));
+        string before = Play.Field(Play.Keys("x100"));
         Assert.Contains("lives 2 bombs 3 |", before);
         Assert.DoesNotContain("blinking", before);
         string screen = Play.Keys("X", "x20");
-        Assert.Contains("blinking lives 2 bombs 2 |", Field(screen));
-        Assert.Contains(" " + sprite, Field(screen));
+        Assert.Contains("blinking lives 2 bombs 2 |", Play.Field(screen));
+        Assert.Contains(" " + sprite, Play.Field(screen));
         Assert.Contains(" se8", Play.Line(screen, "sound:"));
-        Assert.DoesNotContain(" items 0 ", Field(Play.Keys("x60")));
+        Assert.DoesNotContain(" items 0 ", Play.Field(Play.Keys("x60")));
         Assert.Equal(1, Play.Manager().bombCount);
-        Assert.Contains("bombs 2 |", Field(Play.Keys("X", "x20")));
+        Assert.Contains("bombs 2 |", Play.Field(Play.Keys("X", "x20")));
     }
 
     [Fact]
@@ -63,8 +61,8 @@ public class PlayTests
         Play.Boot();
         Play.StartRun(0, 0, 0, 0);
         string screen = Play.Until("markers 14", 200);
-        Assert.Contains("bullets 14 markers 14", Field(screen));
-        Assert.Contains("markers 0", Field(Play.Keys("x5")));
+        Assert.Contains("bullets 14 markers 14", Play.Field(screen));
+        Assert.Contains("markers 0", Play.Field(Play.Keys("x5")));
         Assert.Contains("graze: 0", screen);
         screen = Play.Until("lives 1", 200, "UpArrow");
         Assert.NotEqual("graze: 0", Play.Line(screen, "graze:"));
@@ -80,14 +78,14 @@ public class PlayTests
         // Along the laser's axis the player is 30 from its centre: inside its length only once it fires.
         Play.Stage().CreateLaser(player.GetPositionX() + 10, player.GetPositionY() + 30, 0, 90, 0, 0, 10, 0.5f, 1, 60, 20, 10);
         string screen = Play.Keys("x19");
-        Assert.Contains("lasers 1", Field(screen));
+        Assert.Contains("lasers 1", Play.Field(screen));
         Assert.Contains("graze: 0", screen);
         Play.Until("graze: 1", 10);
-        Assert.Contains("lives 2", Field(Play.Keys("x60")));
+        Assert.Contains("lives 2", Play.Field(Play.Keys("x60")));
         Play.Stage().CreateLaser(player.GetPositionX(), player.GetPositionY() + 30, 0, 90, 0, 0, 10, 0.5f, 1, 60, 20, 10);
-        Assert.Contains("lives 2", Field(Play.Keys("x19")));
+        Assert.Contains("lives 2", Play.Field(Play.Keys("x19")));
         Play.Until("lives 1", 20);
-        Assert.Contains("lasers 0", Field(Play.Keys("x100")));
+        Assert.Contains("lasers 0", Play.Field(Play.Keys("x100")));
     }
 
     [Fact]
@@ -95,12 +93,12 @@ public class PlayTests
     {
         Play.Boot();
         Play.StartRun(0, 0, 0, 0);
-        Assert.Contains("lives 2 bombs 2", Field(Play.Keys("X", "x300")));
+        Assert.Contains("lives 2 bombs 2", Play.Field(Play.Keys("X", "x300")));
         Play.Until("lives 1", 300, "UpArrow");
-        string dying = Field(Play.Keys("x2"));
+        string dying = Play.Field(Play.Keys("x2"));
         Assert.Contains("blinking lives 1 bombs 3", dying);
         Assert.Contains("player (223.5, 5", dying);
-        Assert.StartsWith("field: player (223.5, 404.2) blinking lives 1", Field(Play.Keys("x90")));
+        Assert.StartsWith("field: player (223.5, 404.2) blinking lives 1", Play.Field(Play.Keys("x90")));
 
         StageBasic stage = Play.Stage();
         PlayerController player = stage.player;
@@ -112,10 +110,10 @@ public class PlayTests
         stage.CreateItem(player.GetPositionX(), player.GetPositionY() - 40, 58, 2);
         string screen = Play.Keys("x10");
         Assert.Equal("players pieces: 0", Play.Line(screen, "players pieces:"));
-        Assert.Contains("lives 2 bombs 3", Field(screen));
+        Assert.Contains("lives 2 bombs 3", Play.Field(screen));
         Assert.Contains("se13", Play.Line(screen, "sound:"));
         stage.CreateItem(player.GetPositionX(), player.GetPositionY() - 40, 58, 5);
-        Assert.Contains("lives 2 bombs 4", Field(Play.Keys("x10")));
+        Assert.Contains("lives 2 bombs 4", Play.Field(Play.Keys("x10")));
     }
 
     [Fact]
@@ -133,7 +131,7 @@ public class PlayTests
         Assert.Contains("[black] lit alpha 0.1", screen);
         Assert.IsType<Stage1_Boss>(Play.Stage());
         Assert.Empty(Engine.FindAll<Stage1_First>());
-        Assert.Contains("boss 35000/35000", Field(Play.Keys("x40")));
+        Assert.Contains("boss 35000/35000", Play.Field(Play.Keys("x40")));
     }
 
     [Fact]
@@ -144,17 +142,17 @@ public class PlayTests
         string paused = Play.Press("Escape");
         Assert.Contains("restart: 再開\n", paused.Replace("\r", ""));
         Assert.Contains("beginning: Beginning (dim)", paused);
-        Assert.Equal(Field(paused), Field(Play.Keys("RightArrow x30")));
+        Assert.Equal(Play.Field(paused), Play.Field(Play.Keys("RightArrow x30")));
         Assert.Equal(Play.Line(paused, "spellTime:"), Play.Line(Play.Keys(""), "spellTime:"));
         string resumed = Play.Press("Escape");
         Assert.DoesNotContain("restart:", resumed);
-        Assert.NotEqual(Field(paused), Field(Play.Keys("RightArrow x10")));
+        Assert.NotEqual(Play.Field(paused), Play.Field(Play.Keys("RightArrow x10")));
 
         Play.Press("Escape", "DownArrow");
         Assert.Contains("beginning: Beginning\n", Play.Keys("").Replace("\r", ""));
         Play.Press("Z");
         Assert.Contains("\"saveOtherData_play\":[2,", Play.SaveJson());
-        Assert.StartsWith("field: player (223.5, 402.2) blinking lives 2 bombs 3 | bullets 0", Field(Play.Keys("x5")));
+        Assert.StartsWith("field: player (223.5, 402.2) blinking lives 2 bombs 3 | bullets 0", Play.Field(Play.Keys("x5")));
         Play.Press("Escape", "UpArrow", "Z");
         Assert.Contains("[gameStart] lit", Play.Keys(""));
     }
@@ -170,7 +168,7 @@ public class PlayTests
             Die("lives 0");
             string screen = Die("restart:");
             Assert.Contains("restart: コンティニュー(あと" + continues + "回)", screen);
-            Assert.Contains("lives -1", Field(screen));
+            Assert.Contains("lives -1", Play.Field(screen));
             screen = Play.Press("Z");
             if (continues == 0)
             {
@@ -178,7 +176,7 @@ public class PlayTests
                 break;
             }
             Assert.DoesNotContain("restart:", screen);
-            Assert.Contains("lives 2 bombs 3", Field(Play.Keys("x5")));
+            Assert.Contains("lives 2 bombs 3", Play.Field(Play.Keys("x5")));
         }
         Assert.Contains("[gameStart] lit", Play.Press("UpArrow", "Z"));
     }

@@ -40,8 +40,6 @@ public class RunTests
         "ei2nh2eicnh3i3h3i3bhei2ehb2ko2dg5pkbqgcrpd2f3dg2df2dg2mfonrn2qei2bhei2qb2qodg4mfonrn2e3n4e2n3e2n3e2n" +
         "3c3pdf6dg2dfklcrh3i2chgeced2f4dg2df2dg2df2dg2df2olcrh2eicnh3ei2eh2ncieh2eicnh3i3h3ib3fdg7df2opcrbhei" +
         "2eh2rc2hreieg2pfob3kiokef2dg4d11o2al2qh";
-    static string Field(string screen) { return Play.Line(screen, "field:"); }
-
     [Fact]
     public void PracticeCardIsAnnouncedWithGaugeMarkerAndTimerAndItsTryIsKept()
     {
@@ -49,15 +47,15 @@ public class RunTests
         Play.StartRun(0, 1, 1, 0, 1);
         string screen = Play.Until("spellCardName(Clone): 魔符「因果応報の魔法」", 100, "Z");
         Assert.Contains(" se6", Play.Line(screen, "sound:"));
-        Assert.Contains("lives 0 bombs 0", Field(screen));
+        Assert.Contains("lives 0 bombs 0", Play.Field(screen));
         Assert.Contains("[enemyMarker(Clone)] lit at (-97, -232)", screen);
         Play.Until("spellTime: 47.", 10, "Z");
         screen = Play.Until("fill 0.9 at", 300, "Z");
-        Assert.Contains("boss 22", Field(screen));
+        Assert.Contains("boss 22", Play.Field(screen));
 
         screen = Play.Until("beginning:", 600, "Z");
         Assert.DoesNotContain("restart:", screen);
-        Assert.Contains("lives -1", Field(screen));
+        Assert.Contains("lives -1", Play.Field(screen));
         Assert.Contains("[gameStart] lit", Play.Press("DownArrow", "DownArrow", "Z"));
         Assert.Contains("\"saveSpellCardHistory_challenge\":[" + string.Join(",", new int[81]) + ",0,0,0,0,1,", Play.SaveJson());
         screen = Play.Press("DownArrow", "Z", "Z");
@@ -75,9 +73,9 @@ public class RunTests
         string screen = Play.Until("spellTime: 47.8", 200);
         Assert.Null(Play.Line(screen, "spellCardName"));
         screen = Continuing("spellCardName(Clone): 魔符「因果応報の魔法」", 3000);
-        Assert.Contains("boss 25000/25000", Field(Play.Keys("x2")));
+        Assert.Contains("boss 25000/25000", Play.Field(Play.Keys("x2")));
         screen = Continuing(" se11", 3000);
-        Assert.Contains("items 0 |", Field(screen));
+        Assert.Contains("items 0 |", Play.Field(screen));
         Assert.Null(Play.Line(Play.Keys(""), "spellCardName"));
         Assert.Contains("spellCard: 00 / <color=#FF0>01</color>", screen);
         Play.Until("boss 3000/3000", 600);
@@ -119,7 +117,7 @@ public class RunTests
         Assert.Contains("shot: B+B+E", screen);
         Assert.Contains("spellCards: 0", screen);
         // The bonus is 100000 a life and 20000 a bomb left.
-        string[] field = Field(screen).Split(' ');
+        string[] field = Play.Field(screen).Split(' ');
         int bonus = int.Parse(field[field.ToList().IndexOf("lives") + 1]) * 100000 + int.Parse(field[field.ToList().IndexOf("bombs") + 1]) * 20000;
         Assert.Equal("bonus: " + bonus, Play.Line(screen, "bonus:"));
         string final = Play.Line(screen, "final:").Substring(7);
@@ -174,9 +172,9 @@ public class RunTests
         }
         Assert.Contains(" se9", Play.Line(screen, "sound:"));
         Assert.Contains("spellCard: 01 / <color=#FF0>01</color>", screen);
-        Assert.DoesNotContain("items 0 |", Field(screen));
+        Assert.DoesNotContain("items 0 |", Play.Field(screen));
         Assert.Null(Play.Line(screen, "spellCardName"));
-        Assert.Contains("lives 2 bombs 3", Field(screen));
+        Assert.Contains("lives 2 bombs 3", Play.Field(screen));
         int score = Play.Manager().score;
         // With 40 grazes or more in the card, the bonus is a whole life (effect 13) rather than a piece.
         Play.Until(" se13", 90);
