@@ -400,6 +400,7 @@ public class AllManager : MonoBehaviour
     /// </summary>
     private void StartRun()
     {
+        AddPlayTime();
         score = 0;
         graze = 0;
         bombCount = 0;
@@ -421,12 +422,14 @@ public class AllManager : MonoBehaviour
         highScore = (int)rankingManager.ranking[0, 1];
         rankingManager.SetSaveData();
         inGame = true;
+        soundController.StopBgm();
         soundController.PlayBgm(1);
         SceneManager.LoadScene("GameScene");
     }
 
     private void ToTitle()
     {
+        AddPlayTime();
         inGame = false;
         pauseFlag = false;
         rankingManager.SetSaveData();
@@ -506,7 +509,7 @@ public class AllManager : MonoBehaviour
                 Resume();
             }
         }
-        else if (!gameOverFlag && (Pressed(1) || Pressed(4)))
+        else if (!gameOverFlag && Pressed(4))
         {
             Resume();
         }
@@ -576,9 +579,21 @@ public class AllManager : MonoBehaviour
         clear.SetBounsScore(bonus);
         clear.SetFinalScore(finalScore);
         rankingManager.AddClearCount(difficulty, spellCard);
-        // The play time is kept in hundredths of a second.
-        rankingManager.AddTime(difficulty, spellCard, playFrame * 100 / 60);
+        AddPlayTime();
         clearStep = 0;
+    }
+
+    /// <summary>
+    /// Adds the play time of a run that is not a practice to player data when it ends, once.
+    /// </summary>
+    private void AddPlayTime()
+    {
+        if (!practiceFlag)
+        {
+            // The play time is kept in hundredths of a second.
+            rankingManager.AddTime(difficulty, spellCard, playFrame * 100 / 60);
+        }
+        playFrame = 0;
     }
 
     /// <summary>

@@ -1084,10 +1084,9 @@ public class PlayerController : Basic {
     bullet.SetSprites(sprites, newObj.GetComponent<SpriteRenderer>().sortingOrder);
     bullet.SetAnimation(natureData.animation, natureData.animationFrame);
     bullet.SetSpinSpeed(natureData.spinSpeed);
+    bullet.Restart();
     // Normal shots are culled 128 beyond the Y bounds and 32 beyond the X bounds.
     bullet.maxPosition = new float[4] {maxPosition[0]-128, maxPosition[1]+128, maxPosition[2]-32, maxPosition[3]+32};
-
-    bullet.Restart();
 
     return bullet;
 

@@ -493,14 +493,14 @@ public class RankingManager : MonoBehaviour
 				if (number < 8 && characters[number] == "<color=#ffffff>_</color>")
 					characters[number] = "";
 				
-				// The two decrements offset the number++ below, giving one step back onto the
-				// cleared slot.
+				// The last decrement offsets the number++ below, giving one step back onto the
+				// cleared slot, or staying on slot 0.
 				if (number != 0)
 				{
 					number--;
 					characters[number] = "";
-					number--;
 				}
+				number--;
 			}
 			//決定
 			else if (enter == 90)

@@ -31,6 +31,8 @@ public class Stage1_Boss : StageBasic
     {
         yield return null;
         Boss boss = (Boss)CreateEnemy(223f, -64f, 1, true);
+        // No hit lands before the gauge exists: the first pattern's entry ends this invincibility.
+        boss.SetInvincible(true);
         // Boss.HpGauge needs three frames before any SetPoint.
         for (int i = 0; i < 4; i++)
         {

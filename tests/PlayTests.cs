@@ -26,7 +26,7 @@ public class PlayTests
         Play.StartRun(0, main, slow, 0);
         Play.Keys("RightArrow", "Z");
         string field = Play.Field(Play.Keys("Z x150"));
-        Assert.Contains("boss 33650/35000", field);
+        Assert.Contains("boss 34010/35000", field);
         Assert.Contains(" bullet44", field);
         Assert.Contains(" " + mainSprite, field);
         Assert.DoesNotContain(" " + slowSprite, field.Substring(field.IndexOf("shots")).Replace(" " + mainSprite, ""));
@@ -127,11 +127,13 @@ public class PlayTests
         Assert.DoesNotContain("difficulty: Easy", screen);
         Assert.DoesNotContain("[black] lit alpha", screen);
         Assert.IsType<Stage1_First>(Play.Stage());
-        screen = Play.Keys("x70");
+        // Shooting from under the boss's spawn point: no hit lands before its gauge exists and its entry is over.
+        screen = Play.Keys("Z LeftShift RightArrow x3", "Z x67");
         Assert.Contains("[black] lit alpha 0.1", screen);
         Assert.IsType<Stage1_Boss>(Play.Stage());
         Assert.Empty(Engine.FindAll<Stage1_First>());
-        Assert.Contains("boss 35000/35000", Play.Field(Play.Keys("x40")));
+        Assert.Contains("boss 35000/35000", Play.Field(Play.Keys("Z x40")));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -144,6 +146,10 @@ public class PlayTests
         Assert.Contains("beginning: Beginning (dim)", paused);
         Assert.Equal(Play.Field(paused), Play.Field(Play.Keys("RightArrow x30")));
         Assert.Equal(Play.Line(paused, "spellTime:"), Play.Line(Play.Keys(""), "spellTime:"));
+        // The bomb key neither resumes nor bombs.
+        string still = Play.Press("X");
+        Assert.Contains("restart:", still);
+        Assert.Contains("lives 2 bombs 3 |", Play.Field(still));
         string resumed = Play.Press("Escape");
         Assert.DoesNotContain("restart:", resumed);
         Assert.NotEqual(Play.Field(paused), Play.Field(Play.Keys("RightArrow x10")));
@@ -151,10 +157,15 @@ public class PlayTests
         Play.Press("Escape", "DownArrow");
         Assert.Contains("beginning: Beginning\n", Play.Keys("").Replace("\r", ""));
         Play.Press("Z");
+        // The run left from the pause adds its play time, in hundredths of a second, once.
+        Assert.Contains("\"saveOtherData_time\":[90,", Play.SaveJson());
         Assert.Contains("\"saveOtherData_play\":[2,", Play.SaveJson());
-        Assert.StartsWith("field: player (223.5, 402.2) blinking lives 2 bombs 3 | bullets 0", Play.Field(Play.Keys("x5")));
+        string again = Play.Keys("x5");
+        Assert.Contains("bgm game 0.1s", again);
+        Assert.StartsWith("field: player (223.5, 402.2) blinking lives 2 bombs 3 | bullets 0", Play.Field(again));
         Play.Press("Escape", "UpArrow", "Z");
         Assert.Contains("[gameStart] lit", Play.Keys(""));
+        Assert.Contains("\"saveOtherData_time\":[101,", Play.SaveJson());
     }
 
     [Fact]
@@ -210,7 +221,9 @@ public class PlayTests
         Play.Boot();
         Play.StartRun(0, 0, 0, 0);
         Gauss gauss = Engine.FindAll<Gauss>().Single();
-        Assert.NotNull(typeof(Gauss).GetField("material", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gauss));
+        Assert.NotNull(gauss.GetComponent<Camera>());
+        Material material = (Material)typeof(Gauss).GetField("material", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gauss);
+        Assert.Equal("Gauss", material.shader.name);
         Assert.Empty(Engine.Errors);
     }
 }

@@ -23,23 +23,24 @@ public class RunTests
         "gpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqh" +
         "qpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqp3aq2ap2aq2ap2aq2arpmoqnrpmoqnrpmoqnrpmoqnrpm" +
         "oqnrpmoqnrpmoqnrpmoqnrpmoqnrpmkqnrpmoan5a2ma2n9ama2n9ad10ae2ad2ae2ad2ae2am2an4am2an10a4n8ama2n10a3n9" +
-        "ama2n9amd15mpaqne3n10a3n9ama2n6d20ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2" +
-        "ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2ad2ae2am3an6e2n3e2n3e2n3e2n3e2n3e2n3e2n3e2c2lg2df6dg2abheiceh2ec2hg" +
-        "ec2df4bkgcnh2lcegpdf2bklcrh2eicnh3eibcieicg2d3f3b2krc2he2hcbcei3g2d3f4b2kri2qb2ifb2dg6df2dg2ab2e2i3e" +
-        "h2ncih3eiqb3fdg7df2mpl2kqe3nrn2e3q2niqb3fdg5d18p2akqni2h3i3h2nc2hreiep3am3amof3okarn4a4n9ad4man6e3n4" +
-        "e2n3e2n3eicbgic2gdf7d2m2a3ma2rn8a3q2n2e2nr2ad4m2okri2h2bqike2qkf2dg4cdo2ar2n5aoqnr2nh2eh2qbh2b4d4g14" +
-        "mokqnr2e2n3e2n3e2nrh7b3f2d4g2d2plrn3k2nad2g8c2gqhplelpan3e6n3ec2lg2qp3aq2n2rclp2aqpglgqpnl2pdf16op2l" +
-        "nqne2n3e3bqkf2odg6df2dg2df2dg2df2dgiehfdgiehfdgiehfdgiehfdgiehfdgiehfdgiehfdgiehfdgiehfdgiehbac2nh3i" +
-        "3h3i3bhei2ehbni2eh2ei2nb2ie2i2ec3gdf4b2kri2eb2ekfodg5df2olinq3iqe3qkifeb2dg5mf2ri2qb2qo2dg4d11fklc2h" +
-        "leieg2pd6f2b3qrclkbklclkbklclkbklc2bhe6nrne2n3e2n3e2n3e2n3e2n3e2nb3fdg2cdi3eb3fdg5df2dg2df2dg2df2dg2" +
-        "mobkcieh2ni2ehbni3h3i3h2bi3eh2einb3fd4g6df2dg2df2mgcnb2ei3h2bi3eh2ei2nb2ef2og5pkbhi3eh2nc2he3c2gdf6m" +
-        "c2ab2ni2eh2eic3pd2f5d15p2m2qn6e2n3e2n3e2n3e3n4e2n3e2c3lgdf7dg2df2dcgah2qrcih3ei2eh2nciehc3lm2f6dg2df" +
-        "2dgpaq2nr2n2h2i3h3cieh2eqb2om2pgc2plaq2ar2d5o2arn2qei2h2bqko2a2g2l3rnqn2a5n4i6c3gd6f4d4mokqn2r2l2paq" +
-        "n4l2paq2n2lr2gpf6b3h2n2e3i2h3i3hchi3c2gd2g3d3o2kqn3hnc2gdbdhpec2df3okq2n3l2na2nqn3l3pg2hprgng2padf3b" +
-        "6f5d18lreqomprnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnkomlrnk2ar3eh2cieh2" +
-        "ei2nh2eicnh3i3h3i3bhei2ehb2ko2dg5pkbqgcrpd2f3dg2df2dg2mfonrn2qei2bhei2qb2qodg4mfonrn2e3n4e2n3e2n3e2n" +
-        "3c3pdf6dg2dfklcrh3i2chgeced2f4dg2df2dg2df2dg2df2olcrh2eicnh3ei2eh2ncieh2eicnh3i3h3ib3fdg7df2opcrbhei" +
-        "2eh2rc2hreieg2pfob3kiokef2dg4d11o2al2qh";
+        "ama2n9amd15mpaqne3n10a3n9ama2n4ro2nlpmanhe2irkheipdf2dg2dfbnicmokqrcpobqrcpobqrlpobqrcpobqrcpokqrlpo" +
+        "kqrcpobqrlpobqrcpokqrcpobqrlpobqrcpokqrcpobqrlpobqrcpokqrlpokqrlpobqrcpokqrlpobqrcpokqrcpobqrlpokqrl" +
+        "pokqrlpobqrcpokqrldone3raqe4qlre3hnre4l2c2gfb3fdg2eh2ei2rqcgdb3dg2jh2ei2eqcd2b2dg2dfher2eded7qe7njre" +
+        "3k2bg2cgfbfgcgobh2bfpc3gdf2dg2df2dgceh2e3irqhei2nbheicrhgidfb2dg2df2dg2df2dg2dkhe5irqhe2irqhei2nh2ei" +
+        "2df2d13ae6njne3nane3nare2k2dg2df2dg2df2pi2eh2ei2ebheliehbd2c2df2dg2df2dg2df2dgcehbdgcehbdgle2ad2aher" +
+        "gmh2ei2eh2ei2eh2ei2qbqi3c2dfb3dg2jbfji2eh2eiclg2ob3dg2df2dg2dohei2eh2ei2eh2ni2df2d7rd2qe7nijmod2ne5r" +
+        "ah2ef2gc2gdf2d4ridqfmie3qopdoe5nijo2d2re5nad2keheb2fgihidfdgc3df2dg2df2dgief2dg2dbhicgfbhicgfbqirmae" +
+        "4h2ni2nh2ni3h3ni2jhbdc2df2dgre5h2ab2dcd2c2gdf2dg2df2oi2e3h2ni3h3ni2nhfdg2d12fqeipdfqeilahe3i2h3i3nh3" +
+        "i2req2c2f2bfdg2d11ohergdofni2nkqe4rlnq2e6r2nq2e2rpdf2dg2df2dg2df2dg2dkhergdohergdoha2r2je4qkai2eh2ei" +
+        "rqhei2ehbklcd2jeheb2fgc3gdf2d11pieqfdpidfheirkne4roqe4nj2e3n4end8ge6hqri2nhc2gfb3dg2jhqei2ehfd7ne6in" +
+        "h2nb2dc3gdf2dg2dfqe5irjh2eic3db3fdg2df2dg2df2dg2dfkni2eh2ni2nh2ei2nh2ni2eh2aicd2b2dg2df2dg2df2dgieh2" +
+        "ei2eh2eiclhbhi3ehfd10lekeded7pmne2jmle5nqne3r2nh2ei2rqhc2gdb3fdg2df2dg2df2dg2dohergdoqenpje5qare4nqe" +
+        "3rqjlrec2dfb2fdg2df2dg2df2dg2dohermle4hnrieh2eirjqe5k2dg2dkfmi2ehqei2ef2d10re7raqe4qkib2gdc2df2dg2ak" +
+        "f2mi2e4aod2oe5irhbqgcgdfbei2eb2dkcl2gmh2nh2ong2cinkhqdgceihc2gfhieidfbheicgofbf2be2h3b2dgcld2c2gcqh2" +
+        "ei2ehb3fdcebhdc5df2dgieh2er2inf2miehbf2jeh2ogc5ef2dg2dfhehiei2ec2gdfh2b2fpcgphbdg2df2dg2df2dg2doh2ag" +
+        "2lh2ag2jh2ag2jh2ag2ah2kg2jh2jg2ah2ag2jh2ag2ah2ag2ah2lg2khoprinh2eirqhei2ehbai2e3hqnr2b2gdc2df2dg2df2" +
+        "dg2ph2e5irqhei2nh2jicdb2dg2df2dg2df2dg2qhe5irqhei2nh2ni2ehfd9e7nrne2qkb2fgc3gdf2d11piehqrieh2ei2rqh2" +
+        "ei2ehq2i2lqgf3dg2df2dg2dbhehiei2eh2ei2eh2eb2dc3gdf2dg2df2ni2eh2ni2eh2erhbfdc3gdf2dlieq2eda2";
     [Fact]
     public void PracticeCardIsAnnouncedWithGaugeMarkerAndTimerAndItsTryIsKept()
     {
@@ -131,6 +132,8 @@ public class RunTests
         Assert.Contains("name: <color=#ffffff>_</color>", screen);
         Assert.Contains("score: " + final, screen);
         Assert.Contains("key (1): A", screen);
+        // A delete before anything is typed leaves the entry at the first letter (see lastName below).
+        Play.Press("X");
         // The typed name shows its cursor again one frame after the key is let go.
         Play.Press("Z");
         Assert.Contains("name: A<color=#ffffff>_</color>", Play.Keys(""));
