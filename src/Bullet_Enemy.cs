@@ -117,6 +117,7 @@ public class Bullet_Enemy : Bullet
             if (stage == null)
             {
                 Destroy(gameObject);
+                yield break;
             }
             if (deletedFlag)
             {
@@ -149,9 +150,9 @@ public class Bullet_Enemy : Bullet
                 grazeFlag = true;
             }
             float sumSpeed = player.GetMaxSpeed() + maxSpeed;
-            // Skips checks for as many frames as the gap plus 12 units allows at the combined top
-            // speed, so grazes are not missed; e.g. gap 36, speed 8 gives 6 frames.
-            collisionWait = Mathf.FloorToInt((distance + 12.0f) / sumSpeed);
+            // Skips checks for as many frames as the gap beyond the 16-unit graze range allows at the
+            // combined top speed, so no hit or graze is missed; e.g. gap 36, speed 8 gives 2 frames.
+            collisionWait = Mathf.FloorToInt((distance - 16.0f) / sumSpeed);
             collisionWait = Mathf.Max(collisionWait, 1);
             while (collisionWait > 0)
             {

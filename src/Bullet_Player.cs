@@ -91,6 +91,7 @@ public class Bullet_Player : Bullet
                     }
                 }
             }
+            collisionWait = Mathf.Max(collisionWait, 1);
             while (collisionWait > 0)
             {
                 yield return null;

@@ -69,10 +69,10 @@ public class Laser_Enemy : Bullet {
 
 	protected IEnumerator Collision() {
 		while(true){
-			// Destroy only takes effect at the end of the frame, so the lines below still run this
-			// time.
+			// Destroy only takes effect at the end of the frame, so the check ends here itself.
 			if(stage == null){//prevent from comparison
 				Destroy(gameObject);
+				yield break;
 			}
 					
 			float playerPositionX = player.GetPositionX();
@@ -103,7 +103,7 @@ public class Laser_Enemy : Bullet {
 
 			//calcurate how many faremes before risk of collosion
 			float maxDuckSpeed = player.GetMaxSpeed() + maxSpeed ;
-			collisionWait = Mathf.FloorToInt((Mathf.Min(length1, length2) + 12) / maxDuckSpeed) ;
+			collisionWait = Mathf.FloorToInt((Mathf.Min(length1, length2) - 16) / maxDuckSpeed) ;
 			collisionWait = Mathf.Max(collisionWait, 1) ;
 			
 			//wait risky frames

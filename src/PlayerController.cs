@@ -619,8 +619,8 @@ public class PlayerController : Basic {
     for(int i = 0; i < 9; i++){
 
       float shootAngle = Random.Range(0, 360);
-      float positionX = Random.Range(maxPosition[0] + 64, maxPosition[1] - 64);
-      float positionY = Random.Range(maxPosition[2] + 64, maxPosition[3] - 64);
+      float positionX = Random.Range(maxPosition[2] + 64, maxPosition[3] - 64);
+      float positionY = Random.Range(maxPosition[0] + 64, maxPosition[1] - 64);
       int id = 11;
 
       for(int j = 0; j < 6; j++){
@@ -759,7 +759,7 @@ public class PlayerController : Basic {
       circleAngle += 0.3f;
 
       bullet.SetAngle(circleAngle + 180);
-      bullet.SetPosition(x + stage.Cos(circleAngle) * circleDistance, y + stage.Sin(circleAngle) * circleDistance);
+      bullet.SetPosition(x - stage.Cos(circleAngle) * circleDistance, y - stage.Sin(circleAngle) * circleDistance);
       yield return null;
 
       while(allManager.pauseFlag){
@@ -837,8 +837,9 @@ public class PlayerController : Basic {
       while(allManager.pauseFlag){
         yield return null;
       }
-      // The carrier may be deleted during its 20-frame flight. Returning here never adds to work.
+      // The carrier may be deleted during its 20-frame flight. Returning here still adds to work.
       if(bullet.deletedFlag){
+        work += 1;
         yield break;
       }
     }

@@ -250,6 +250,11 @@ public abstract class StageBasic : MonoBehaviour
                 return obj;
             }
         }
+        if (i > 2047)
+        {
+            lastBullet.gameObject.SetActive(true);
+            return lastBullet;
+        }
 
         newObj = Instantiate(defaultBullet, new Vector2(position[0], position[1]), Quaternion.identity, gameObject.transform);//292注意:違反しやすい!キレる!!
         obj = (BulletSetting(newObj, speed, angle, bulletId, natureData, spriteId, 0, 0)).gameObject.GetComponent<Bullet_Enemy>();
@@ -435,7 +440,7 @@ public abstract class StageBasic : MonoBehaviour
         {
             yield return null;
             width += frameWidth;
-            if (bullets[1] != null)
+            if (bullets[0] != null)
             {
                 // Bullets are found as children of this stage object, so every child needs Bullet
                 // and Bullet_Enemy.

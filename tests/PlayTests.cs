@@ -70,6 +70,20 @@ public class PlayTests
     }
 
     [Fact]
+    public void AnEnemyBulletMetHeadOnAtTopSpeedGrazesAndKills()
+    {
+        Play.Boot();
+        Play.StartRun(0, 0, 0, 0);
+        Play.Keys("x30", "UpArrow x2");
+        PlayerController player = Play.Stage().player;
+        // Falling at 4 toward the player rising at 4.5: the gap closes 8.5 a frame.
+        Play.Stage().CreateBullet(player.GetPositionX(), player.GetPositionY() - 36, 4f, 90f, 13, 1);
+        string screen = Play.Keys("UpArrow x12");
+        Assert.Contains("graze: 1", screen);
+        Assert.Equal(1, Play.Manager().shotCount);
+    }
+
+    [Fact]
     public void AnEnemyLaserWaitsThenGrazesOrKills()
     {
         Play.Boot();

@@ -24,23 +24,24 @@ public class RunTests
         "qpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqpgpqhqp3aq2ap2aq2ap2aq2arpmoqnrpmoqnrpmoqnrpmoqnrpm" +
         "oqnrpmoqnrpmoqnrpmoqnrpmoqnrpmkqnrpmoan5a2ma2n9ama2n9ad10ae2ad2ae2ad2ae2am2an4am2an10a4n8ama2n10a3n9" +
         "ama2n9amd15mpaqne3n10a3n9ama2n4ro2nlpmanhe2irkheipdf2dg2dfbnicmokqrcpobqrcpobqrlpobqrcpobqrcpokqrlpo" +
-        "kqrcpobqrlpobqrcpokqrcpobqrlpobqrcpokqrcpobqrlpobqrcpokqrlpokqrlpobqrcpokqrlpobqrcpokqrcpobqrlpokqrl" +
-        "pokqrlpobqrcpokqrldone3raqe4qlre3hnre4l2c2gfb3fdg2eh2ei2rqcgdb3dg2jh2ei2eqcd2b2dg2dfher2eded7qe7njre" +
-        "3k2bg2cgfbfgcgobh2bfpc3gdf2dg2df2dgceh2e3irqhei2nbheicrhgidfb2dg2df2dg2df2dg2dkhe5irqhe2irqhei2nh2ei" +
-        "2df2d13ae6njne3nane3nare2k2dg2df2dg2df2pi2eh2ei2ebheliehbd2c2df2dg2df2dg2df2dgcehbdgcehbdgle2ad2aher" +
-        "gmh2ei2eh2ei2eh2ei2qbqi3c2dfb3dg2jbfji2eh2eiclg2ob3dg2df2dg2dohei2eh2ei2eh2ni2df2d7rd2qe7nijmod2ne5r" +
-        "ah2ef2gc2gdf2d4ridqfmie3qopdoe5nijo2d2re5nad2keheb2fgihidfdgc3df2dg2df2dgief2dg2dbhicgfbhicgfbqirmae" +
-        "4h2ni2nh2ni3h3ni2jhbdc2df2dgre5h2ab2dcd2c2gdf2dg2df2oi2e3h2ni3h3ni2nhfdg2d12fqeipdfqeilahe3i2h3i3nh3" +
-        "i2req2c2f2bfdg2d11ohergdofni2nkqe4rlnq2e6r2nq2e2rpdf2dg2df2dg2df2dg2dkhergdohergdoha2r2je4qkai2eh2ei" +
-        "rqhei2ehbklcd2jeheb2fgc3gdf2d11pieqfdpidfheirkne4roqe4nj2e3n4end8ge6hqri2nhc2gfb3dg2jhqei2ehfd7ne6in" +
-        "h2nb2dc3gdf2dg2dfqe5irjh2eic3db3fdg2df2dg2df2dg2dfkni2eh2ni2nh2ei2nh2ni2eh2aicd2b2dg2df2dg2df2dgieh2" +
-        "ei2eh2eiclhbhi3ehfd10lekeded7pmne2jmle5nqne3r2nh2ei2rqhc2gdb3fdg2df2dg2df2dg2dohergdoqenpje5qare4nqe" +
-        "3rqjlrec2dfb2fdg2df2dg2df2dg2dohermle4hnrieh2eirjqe5k2dg2dkfmi2ehqei2ef2d10re7raqe4qkib2gdc2df2dg2ak" +
-        "f2mi2e4aod2oe5irhbqgcgdfbei2eb2dkcl2gmh2nh2ong2cinkhqdgceihc2gfhieidfbheicgofbf2be2h3b2dgcld2c2gcqh2" +
-        "ei2ehb3fdcebhdc5df2dgieh2er2inf2miehbf2jeh2ogc5ef2dg2dfhehiei2ec2gdfh2b2fpcgphbdg2df2dg2df2dg2doh2ag" +
-        "2lh2ag2jh2ag2jh2ag2ah2kg2jh2jg2ah2ag2jh2ag2ah2ag2ah2lg2khoprinh2eirqhei2ehbai2e3hqnr2b2gdc2df2dg2df2" +
-        "dg2ph2e5irqhei2nh2jicdb2dg2df2dg2df2dg2qhe5irqhei2nh2ni2ehfd9e7nrne2qkb2fgc3gdf2d11piehqrieh2ei2rqh2" +
-        "ei2ehq2i2lqgf3dg2df2dg2dbhehiei2eh2ei2eh2eb2dc3gdf2dg2df2ni2eh2ni2eh2erhbfdc3gdf2dlieq2eda2";
+        "kqrcpobqrlpobqrcpokqrcpobqrlpobqrcpokqrcpobqrlpobqrcpokqrlpokqrlpobqrcpokqrne2n3hqogpqhqpgpqhqpgpqhq" +
+        "pgpqhqpgpqhqpgpqhqpgpqhqri2nqen3e3nhreik2hqr2d3glre2r3i2qbhrcgdfo3n3e2i2ahoad4m3ne5ner2aod2f2dm4pc2n" +
+        "o2qd2fodfqeiodfqeipdfqeipdfqeipdfqeipdfqeipdfqeipfbnie3ne3na2e4q2ar2d4m2e6aq2apd2g2dobhiri2er2i2aq2k" +
+        "qd4mrqnhnqhi3cro3d2f2dm3dpce3nqne5r2ao2d3m2ne6r2aod2f2d2m3p2le4nane3nard2f2d3mdmob2nr2iehe3nrne2q2ar" +
+        "d2g2kehe3q2ard2g2d2m2dmobhnr2ie5k2nr2aqd2gpeh2eilqhfdg3d2m3d2m2omaqrcrh2mc2eqheilah2eicpkbkrikbqrlpo" +
+        "heilqhqlgm3gle2nq2rldofkrekqgbmn2ri2jea2jcdfqh2kar2j2aj2enliprd2oqhqmegcgobk2apma2eakancej2n2b2knaen" +
+        "mjirldqrhrqhbdplicgdle4rd3okfd2m2d2m2dfqeio2for2e5n2e3i2ek2alrfbfgcgd2mo2bhnr2iene3khqlr2d6m2d2m2dgr" +
+        "ehodgrehodgrehodmne3n4e2n3e4q2alpd6md2mpmpmoqirmgpn2r2enq2eieq2e6r2d2fom2ple3n3ea2d3f2dmdmp2ciq2he4r" +
+        "2nq2er2d2f2d3md2m2dfqeiodfqeipdfqeipoh2eire3ne3neq2ard3g2d2md2m2o2bhnr2ie3nqe2nane3a2d6m2d2m2dgrehod" +
+        "grehodmn4e3n4e2n2e3a5d3gle3icgqoqd5mdm2en5e2ne4a4d5m2ae5nae2a2d6m2d2m2dfqehodgqeicdfqi2e2q2e4nane3r2" +
+        "aqd2f2m4o3her2e4qkarpd6md2mpmpmoqirmfbei2eh2ni2eh2ni2eb2ap4nehqrpd2gpmfhei2ehq2alpd4m3dae6na2q2ad2g2" +
+        "d2m4p2c2nq2heie3nqne2ad3f2mdmpc2nq2he4r2nqar2dof2dm2dpcieq2he3i2aqo2d6md2fmfonhqpgcrhbmcieh2aple2om2" +
+        "o2qe2q2nr2e4q2ad2g2d2m2dm2re3qm2prenq2ne2rpmkq2e2a4pd2m2o2kne4naqjadermjnanglnr2eh2rclkpc2rf2oq2fdmk" +
+        "ne2rekbjmpoeinrcrjadkh2berlgp2enpgdaiejrd2oh2ked3opnrenj2aen2en2majel2p2jdfq2dald2akmgrfmn2oneke3oqe" +
+        "nqkar3g2edf2arciaome4igqokqdodmapjdmom3domliheq2ne4r2qh2k2apd3g2d2md2m2omaq2ao2ar2alr4in2e2nqnene2na" +
+        "er2aod2f2d3md2m2omaq2ao2ar2e2nqe2nane3na2e2q2ard2g2d2mdmo2hrienh2ei2nh2qlirqhqdpg2d4md2m2omaq2ap2aq2" +
+        "apmqin2e3r2ne4r3irqhqlgdf2d3m2d2mg2e3h2ei2eh2ni2ek2algdoqhni2aq3d6mdm2en4e2n3e3r2akod3mn3e3r2aq2d6m2" +
+        "d2m3nq3n3e3ne3qkqh2r2irkfdgpdke5q2ap2d3mne3n2eq2dpg2d2mdmo2henr2e3qknrneq2dpg2d2m3dobe3n3e3na4d3g";
     [Fact]
     public void PracticeCardIsAnnouncedWithGaugeMarkerAndTimerAndItsTryIsKept()
     {
