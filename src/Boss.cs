@@ -202,8 +202,8 @@ public class Boss : Enemy
             // frames gives 10 items.
             for (int i = 0; i < Mathf.Sqrt(stage.GetSpellFrame() + 1); i++)
             {
-                float tmpPositionX = (float)positionX + stage.Random(-96f, 96f);
-                float tmpPositionY = (float)positionY + stage.Random(-96f, 96f);
+                float tmpPositionX = positionX + stage.Random(-96f, 96f);
+                float tmpPositionY = positionY + stage.Random(-96f, 96f);
                 stage.CreateItem(tmpPositionX, tmpPositionY, 57, 3);
             }
         }

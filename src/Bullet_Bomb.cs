@@ -78,7 +78,7 @@ public class Bullet_Bomb : Bullet_Player
                         }
                         // Scoring uses integer division, e.g. damage 2500 scores (2 + 1) * 10 =
                         // 30.
-                        allManager.ScoreAdd((int)((damage / 1000 + 1) * 10));
+                        allManager.ScoreAdd((damage / 1000 + 1) * 10);
                         allManager.soundController.PlaySoundEffect(1);
                     }
                     float sumSpeed = enemy.GetMaxSpeed() + maxSpeed;

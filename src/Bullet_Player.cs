@@ -74,7 +74,7 @@ public class Bullet_Player : Bullet
                             enemy.Damage(damage);
                             // Scoring uses integer division, e.g. damage 250 scores (2 + 1) * 10 =
                             // 30.
-                            allManager.ScoreAdd((int)((damage / 100 + 1) * 10));
+                            allManager.ScoreAdd((damage / 100 + 1) * 10);
                             allManager.soundController.PlaySoundEffect(1);
                             if (!perforateFlag)
                             {

@@ -101,7 +101,7 @@ public class Laser_Bomb : Laser_Player {
 						}
 
 						// Integer division: 2500 damage scores (2 + 1) * 10 = 30.
-						allManager.ScoreAdd(Mathf.FloorToInt(damage / 1000 + 1) * 10) ;
+						allManager.ScoreAdd((damage / 1000 + 1) * 10) ;
 
 						allManager.soundController.PlaySoundEffect(1) ;
 						

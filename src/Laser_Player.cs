@@ -91,7 +91,7 @@ public class Laser_Player : Bullet {
 						getEnemy.Damage(damage) ;
 
 						// Integer division: 250 damage scores (2 + 1) * 10 = 30.
-						allManager.ScoreAdd(Mathf.FloorToInt(damage / 100 + 1) * 10) ;
+						allManager.ScoreAdd((damage / 100 + 1) * 10) ;
 						
 						allManager.soundController.PlaySoundEffect(1) ;
 					}

@@ -163,14 +163,14 @@ public class RankingManager : MonoBehaviour
 						save.ranking[i, j, k, 1] = rankingScore[k];
 						save.ranking[i, j, k, 2] = rankingDate;
 						// Values are boxed as int so the (int) unboxing in SetSaveData succeeds.
-						save.ranking[i, j, k, 3] = (int)0;
-						save.ranking[i, j, k, 4] = (int)0;
-						save.ranking[i, j, k, 5] = (int)4;
+						save.ranking[i, j, k, 3] = 0;
+						save.ranking[i, j, k, 4] = 0;
+						save.ranking[i, j, k, 5] = 4;
 					}
 
-					save.otherData[i, j, 0] = (int)0;
-					save.otherData[i, j, 1] = (int)0;
-					save.otherData[i, j, 2] = (int)0;
+					save.otherData[i, j, 0] = 0;
+					save.otherData[i, j, 1] = 0;
+					save.otherData[i, j, 2] = 0;
 				}
 			}
 
@@ -178,8 +178,8 @@ public class RankingManager : MonoBehaviour
 			{
 				for (int j = 0; j < 81; j++)
 				{
-					save.spellCardHistory[i, j, 0] = (int)0;
-					save.spellCardHistory[i, j, 1] = (int)0;
+					save.spellCardHistory[i, j, 0] = 0;
+					save.spellCardHistory[i, j, 1] = 0;
 				}
 			}
 		}
