@@ -53,12 +53,10 @@ public class Bullet_Bomb : Bullet_Player
             float distanceX;
             float distanceY;
             float distance;
-            Enemy enemy;
-            foreach (var tmpEnemy in stage.enemies)
+            foreach (Enemy enemy in stage.enemies)
             {
-                if (tmpEnemy != null)
+                if (enemy != null)
                 {
-                    enemy = tmpEnemy;
                     enemyPositionX = enemy.GetPositionX();
                     enemyPositionY = enemy.GetPositionY();
                     distanceX = enemyPositionX - positionX;
@@ -89,14 +87,12 @@ public class Bullet_Bomb : Bullet_Player
             }
             float bulletPositionX;
             float bulletPositionY;
-            Bullet bullet;
-            foreach (var tmpBullet in stage.bullets)
+            foreach (Bullet bullet in stage.bullets)
             {
-                if (tmpBullet != null)
+                if (bullet != null)
                 {
-                    if (!tmpBullet.deletedFlag && tmpBullet.deleteToBomb)
+                    if (!bullet.deletedFlag && bullet.deleteToBomb)
                     {
-                        bullet = tmpBullet;
                         bulletPositionX = bullet.GetPositionX();
                         bulletPositionY = bullet.GetPositionY();
                         distanceX = bulletPositionX - positionX;

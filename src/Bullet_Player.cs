@@ -55,12 +55,10 @@ public class Bullet_Player : Bullet
             float distanceX;
             float distanceY;
             float distance;
-            Enemy enemy;
-            foreach (var tmpEnemy in stage.enemies)
+            foreach (Enemy enemy in stage.enemies)
             {
-                if (tmpEnemy != null)
+                if (enemy != null)
                 {
-                    enemy = tmpEnemy;
                     if (!enemy.GetDeathFlag())
                     {
                         enemyPositionX = enemy.GetPositionX();
