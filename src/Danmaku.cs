@@ -79,8 +79,8 @@ public class Danmaku : MonoBehaviour{
     /// These helpers work in degrees rather than radians.
     /// </summary>
     public float Atan2(float y, float x) {return 57.29578f * Mathf.Atan2(y, x);}
-    public float Sin (float f) {return Mathf.Sin (f * 0.017453292f);}
-    public float Cos (float f){return Mathf.Cos (f * 0.017453292f);}
+    public float Sin (float f) {return Mathf.Sin (f * Mathf.Deg2Rad);}
+    public float Cos (float f){return Mathf.Cos (f * Mathf.Deg2Rad);}
     public float GetDistance(Basic obj1,Basic obj2){return Mathf.Sqrt(Mathf.Pow(Mathf.Abs(obj1.GetPositionX()-obj2.GetPositionX()),2)+Mathf.Pow(Mathf.Abs(obj1.GetPositionY()-obj2.GetPositionY()),2));}
     public float Random(float min,float max){return UnityEngine.Random.Range(min,max);}
     /// <summary>
