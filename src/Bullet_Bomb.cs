@@ -67,12 +67,12 @@ public class Bullet_Bomb : Bullet_Player
                     {
                         if (!enemy.BombBarrier)
                         {
-                            int damager;
+                            int bombDamage;
                             if (enemy.spellFlag)
-                                damager = (int)(damage * 1.5f);
+                                bombDamage = (int)(damage * 1.5f);
                             else
-                                damager = (int)(damage * 2f);
-                            enemy.Damage(damager);
+                                bombDamage = (int)(damage * 2f);
+                            enemy.Damage(bombDamage);
                         }
                         // Scoring uses integer division, e.g. damage 2500 scores (2 + 1) * 10 =
                         // 30.

@@ -57,8 +57,8 @@ public class Enemy : Basic {
 			}
 
 			//simulate (0,0) to (8,8)
-			float[] unitShot = Actual2Unity(positionX, positionY); //Vector2
-			transform.position = new Vector2(unitShot[0], unitShot[1]) ;
+			float[] unityPosition = Actual2Unity(positionX, positionY); //Vector2
+			transform.position = new Vector2(unityPosition[0], unityPosition[1]) ;
 		}
 	}
 
@@ -79,10 +79,10 @@ public class Enemy : Basic {
 			}
 
 			//calcurate how many faremes before risk of collosion
-			float maxDuckSpeed = player.GetMaxSpeed() + maxSpeed ;
+			float sumSpeed = player.GetMaxSpeed() + maxSpeed ;
 			// Frames the gap takes to close if both move at top speed toward each other; e.g. gap
 			// 30 at 4+2 per frame gives 5 frames without a check.
-			collisionWait = (int)Mathf.Floor(length / maxDuckSpeed) ;
+			collisionWait = (int)Mathf.Floor(length / sumSpeed) ;
 			// A gap of zero or below floors to zero or less, so the check would repeat within the
 			// same frame and never yield.
 			collisionWait = Mathf.Max(collisionWait, 1) ;

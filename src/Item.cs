@@ -76,8 +76,8 @@ public class Item : Bullet {
 			}
 
 			//simulate (0,0) to (8,8)
-			float[] unitShot = Actual2Unity(positionX, positionY); //Vector2
-			transform.position = new Vector2(unitShot[0], unitShot[1]) ;
+			float[] unityPosition = Actual2Unity(positionX, positionY); //Vector2
+			transform.position = new Vector2(unityPosition[0], unityPosition[1]) ;
 		}
 	}
 

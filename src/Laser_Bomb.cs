@@ -35,8 +35,8 @@ public class Laser_Bomb : Laser_Player {
 			}
 
 			//simulate (0,0) to (8,8)
-			float[] unitShot = Actual2Unity(positionX, positionY); //Vector2
-			transform.position = new Vector2(unitShot[0], unitShot[1]) ;
+			float[] unityPosition = Actual2Unity(positionX, positionY); //Vector2
+			transform.position = new Vector2(unityPosition[0], unityPosition[1]) ;
 		}
 	}
 
@@ -64,22 +64,22 @@ public class Laser_Bomb : Laser_Player {
 				float intercept1 = -slope1 * positionX + positionY;//intercept
 				float intercept2 = -slope2 * positionX + positionY;//intercept
 				if(enemies[i] != null){
-					Enemy getEnemy = enemies[i];
+					Enemy enemy = enemies[i];
 				
-					float posX = getEnemy.GetPositionX();
-					float posY = getEnemy.GetPositionY();
+					float posX = enemy.GetPositionX();
+					float posY = enemy.GetPositionY();
 					// Point-to-line distances from the target to the laser's long axis and to the
 					// perpendicular through its centre.
 					float dif1 = Mathf.Abs(-slope1 * posX + posY - intercept1) / Mathf.Sqrt(slope1 * slope1 + 1f);
 					float dif2 = Mathf.Abs(-slope2 * posX + posY - intercept2) / Mathf.Sqrt(slope2 * slope2 + 1f);
 					// This is the rectangle test; collisionShape 0 replaces it with an ellipse by
 					// scaling each half-axis by cos and sin of the target's angle.
-					float length1 = dif1 - (size * width  + getEnemy.GetSize()) ;
-					float length2 = dif2 - (size * length + getEnemy.GetSize()) ;
+					float length1 = dif1 - (size * width  + enemy.GetSize()) ;
+					float length2 = dif2 - (size * length + enemy.GetSize()) ;
 					if(collisionShape == 0){
 						float normalAngle = stage.Atan2(dif2, dif1) ;
-						length1 = dif1 - (stage.Cos(normalAngle) * (size * width ) + getEnemy.GetSize()) ;
-						length2 = dif2 - (stage.Sin(normalAngle) * (size * length) + getEnemy.GetSize()) ;
+						length1 = dif1 - (stage.Cos(normalAngle) * (size * width ) + enemy.GetSize()) ;
+						length2 = dif2 - (stage.Sin(normalAngle) * (size * length) + enemy.GetSize()) ;
 					}
 
 					// A hit needs both gaps closed, so the target has to be inside both extents at
@@ -87,17 +87,17 @@ public class Laser_Bomb : Laser_Player {
 					if(length1 <= 0f && length2 <= 0f){//if hit
 						// A bomb barrier enemy takes no direct damage here, yet the score and
 						// sound below still happen.
-						if(!getEnemy.BombBarrier){
-							int damage2 ;
-							if(getEnemy.spellFlag){
+						if(!enemy.BombBarrier){
+							int bombDamage ;
+							if(enemy.spellFlag){
 								// Spell cards take 1.5x and others 2x, and Enemy.Damage then
 								// divides spell card damage by 5 again.
-								damage2 = Mathf.FloorToInt(damage * 1.5f) ;
+								bombDamage = Mathf.FloorToInt(damage * 1.5f) ;
 							}
 							else{
-								damage2 = Mathf.FloorToInt(damage * 2f);
+								bombDamage = Mathf.FloorToInt(damage * 2f);
 							}
-							getEnemy.Damage(damage2) ;
+							enemy.Damage(bombDamage) ;
 						}
 
 						// Integer division: 2500 damage scores (2 + 1) * 10 = 30.
@@ -108,11 +108,11 @@ public class Laser_Bomb : Laser_Player {
 					}
 
 					//calcurate how many faremes before risk of collosion
-					float maxDuckSpeed = getEnemy.GetMaxSpeed() + maxSpeed ;
+					float sumSpeed = enemy.GetMaxSpeed() + maxSpeed ;
 					// The extra 12 widens the margin, so a gap of -12 or less already gives zero
 					// and is lifted to 1 below.
-					int tmp = Mathf.FloorToInt((Mathf.Min(length1, length2) + 12) / maxDuckSpeed) ;
-					collisionWait = Mathf.Min(collisionWait, tmp) ;
+					int minCollisionWait = Mathf.FloorToInt((Mathf.Min(length1, length2) + 12) / sumSpeed) ;
+					collisionWait = Mathf.Min(collisionWait, minCollisionWait) ;
 					collisionWait = Mathf.Max(collisionWait, 1) ;
 				}
 				
@@ -153,9 +153,9 @@ public class Laser_Bomb : Laser_Player {
 				}
 				else{
 					//calcurate how many faremes before risk of collosion
-					float maxDuckSpeed = bullet.GetMaxSpeed() + maxSpeed ;
-					int tmp = Mathf.FloorToInt((Mathf.Min(length1, length2) + 12) / maxDuckSpeed) ;
-					collisionWait = Mathf.Min(collisionWait, tmp) ;
+					float sumSpeed = bullet.GetMaxSpeed() + maxSpeed ;
+					int minCollisionWait = Mathf.FloorToInt((Mathf.Min(length1, length2) + 12) / sumSpeed) ;
+					collisionWait = Mathf.Min(collisionWait, minCollisionWait) ;
 					collisionWait = Mathf.Max(collisionWait, 1) ;
 				}
 			}

@@ -62,8 +62,8 @@ public class Laser_Enemy : Bullet {
 			}
 
 			//simulate (0,0) to (8,8)
-			float[] unitShot = Actual2Unity(positionX, positionY); //Vector2
-			transform.position = new Vector2(unitShot[0], unitShot[1]) ;
+			float[] unityPosition = Actual2Unity(positionX, positionY); //Vector2
+			transform.position = new Vector2(unityPosition[0], unityPosition[1]) ;
 		}
 	}
 
@@ -102,8 +102,8 @@ public class Laser_Enemy : Bullet {
 			}
 
 			//calcurate how many faremes before risk of collosion
-			float maxDuckSpeed = player.GetMaxSpeed() + maxSpeed ;
-			collisionWait = Mathf.FloorToInt((Mathf.Min(length1, length2) - 16) / maxDuckSpeed) ;
+			float sumSpeed = player.GetMaxSpeed() + maxSpeed ;
+			collisionWait = Mathf.FloorToInt((Mathf.Min(length1, length2) - 16) / sumSpeed) ;
 			collisionWait = Mathf.Max(collisionWait, 1) ;
 			
 			//wait risky frames

@@ -43,8 +43,8 @@ public class Laser_Player : Bullet {
 			}
 
 			//simulate (0,0) to (8,8)
-			float[] unitShot = Actual2Unity(positionX, positionY); //Vector2
-			transform.position = new Vector2(unitShot[0], unitShot[1]) ;
+			float[] unityPosition = Actual2Unity(positionX, positionY); //Vector2
+			transform.position = new Vector2(unityPosition[0], unityPosition[1]) ;
 		}
 	}
 
@@ -55,13 +55,13 @@ public class Laser_Player : Bullet {
 	protected virtual IEnumerator Collision() {
 		float length1;
 		float length2;
-		// low is written fresh for each enemy and only feeds collisionWait.
-		int low = 1000 ;
+		// minCollisionWait is written fresh for each enemy and only feeds collisionWait.
+		int minCollisionWait = 1000 ;
 		while(true){
 			if(stage == null){
 				stage = player.stage ;
 			}
-			low = 1000 ;
+			minCollisionWait = 1000 ;
 			collisionWait = 1 ;
 			
 					
@@ -73,22 +73,22 @@ public class Laser_Player : Bullet {
 				float intercept1 = -slope1 * positionX + positionY;//intercept
 				float intercept2 = -slope2 * positionX + positionY;//intercept
 				if(enemies[i] != null){
-					Enemy getEnemy = enemies[i];
+					Enemy enemy = enemies[i];
 				
-					float posX = getEnemy.GetPositionX();
-					float posY = getEnemy.GetPositionY();
+					float posX = enemy.GetPositionX();
+					float posY = enemy.GetPositionY();
 					float dif1 = Mathf.Abs(-slope1 * posX + posY - intercept1) / Mathf.Sqrt(slope1 * slope1 + 1f);
 					float dif2 = Mathf.Abs(-slope2 * posX + posY - intercept2) / Mathf.Sqrt(slope2 * slope2 + 1f);
-					length1 = dif1 - (size * width  + getEnemy.GetSize()) ;
-					length2 = dif2 - (size * length + getEnemy.GetSize()) ;
+					length1 = dif1 - (size * width  + enemy.GetSize()) ;
+					length2 = dif2 - (size * length + enemy.GetSize()) ;
 					if(collisionShape == 0){
 						float normalAngle = stage.Atan2(dif2, dif1) ;
-						length1 = dif1 - (stage.Cos(normalAngle) * (size * width ) + getEnemy.GetSize()) ;
-						length2 = dif2 - (stage.Sin(normalAngle) * (size * length) + getEnemy.GetSize()) ;
+						length1 = dif1 - (stage.Cos(normalAngle) * (size * width ) + enemy.GetSize()) ;
+						length2 = dif2 - (stage.Sin(normalAngle) * (size * length) + enemy.GetSize()) ;
 					}
 
 					if(length1 <= 0f && length2 <= 0f){//if hit
-						getEnemy.Damage(damage) ;
+						enemy.Damage(damage) ;
 
 						// Integer division: 250 damage scores (2 + 1) * 10 = 30.
 						allManager.ScoreAdd((damage / 100 + 1) * 10) ;
@@ -97,11 +97,11 @@ public class Laser_Player : Bullet {
 					}
 
 					//calcurate how many faremes before risk of collosion
-					float maxDuckSpeed = getEnemy.GetMaxSpeed() + maxSpeed ;
+					float sumSpeed = enemy.GetMaxSpeed() + maxSpeed ;
 					// Offset by 12 like the bomb laser, so a gap of -12 or less gives zero and is
 					// lifted to 1 below.
-					low = Mathf.FloorToInt((Mathf.Min(length1, length2) + 12) / maxDuckSpeed) ;
-					collisionWait = Mathf.Min(collisionWait, low) ;
+					minCollisionWait = Mathf.FloorToInt((Mathf.Min(length1, length2) + 12) / sumSpeed) ;
+					collisionWait = Mathf.Min(collisionWait, minCollisionWait) ;
 					collisionWait = Mathf.Max(collisionWait, 1) ;
 				}
 				
