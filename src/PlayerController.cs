@@ -31,7 +31,7 @@ public class PlayerController : Basic {
   private int players_piece = 0;
   private int bombs_piece = 0;
   Coroutine invincible = null;
-  private int work = 0;
+  private int finishedBombDSubs = 0;
   public Material material;
   private float iceAngle = 0;
 
@@ -78,17 +78,17 @@ public class PlayerController : Basic {
 
     while(true){
 
-      float accelerationX = Mathf.Cos (angle * Mathf.Deg2Rad) * speed;
-      float accelerationY = Mathf.Sin (angle * Mathf.Deg2Rad) * speed;
-      if(accelerationX > 0.1){
+      float velocityX = Mathf.Cos (angle * Mathf.Deg2Rad) * speed;
+      float velocityY = Mathf.Sin (angle * Mathf.Deg2Rad) * speed;
+      if(velocityX > 0.1){
         gameObject.GetComponent<SpriteRenderer>().sprite = playerSprites[1];
-      }else if(accelerationX < -0.1){
+      }else if(velocityX < -0.1){
         gameObject.GetComponent<SpriteRenderer>().sprite = playerSprites[2];
       }else{
         gameObject.GetComponent<SpriteRenderer>().sprite = playerSprites[0];
       }
-      positionX += accelerationX;
-      positionY += accelerationY;
+      positionX += velocityX;
+      positionY += velocityY;
       positionY = Mathf.Max(positionY, maxPosition[0]);
       positionY = Mathf.Min(positionY, maxPosition[1]);
       positionX = Mathf.Max(positionX, maxPosition[2]);
@@ -274,15 +274,15 @@ public class PlayerController : Basic {
   }
 
   //ホーミングショット
-  private IEnumerator ShootSubShotA (bool spp){
+  private IEnumerator ShootSubShotA (bool fullSpeed){
 
     float shootAngle = 0;
 
     while(true){
 
-      // The loop fires only while slowFlag differs from spp. With spp true it fires at full speed,
-      // with spp false at slow speed, so each weapon slot is tied to one movement mode.
-      while(!shotFlag || (slowFlag == spp) || shotBan){
+      // The loop fires only while slowFlag differs from fullSpeed. With fullSpeed true it fires at full
+      // speed, with fullSpeed false at slow speed, so each weapon slot is tied to one movement mode.
+      while(!shotFlag || (slowFlag == fullSpeed) || shotBan){
         yield return null;
         while(allManager.pauseFlag){
           yield return null;
@@ -308,11 +308,11 @@ public class PlayerController : Basic {
   }
 
   //リッピングショット
-  private IEnumerator ShootSubShotB (bool spp){
+  private IEnumerator ShootSubShotB (bool fullSpeed){
 
     while(true){
 
-      while(!shotFlag || (slowFlag == spp) || shotBan){
+      while(!shotFlag || (slowFlag == fullSpeed) || shotBan){
         yield return null;
         while(allManager.pauseFlag){
           yield return null;
@@ -374,11 +374,11 @@ public class PlayerController : Basic {
   }
 
   //レーザー
-  private IEnumerator ShootSubShotC (bool spp){
+  private IEnumerator ShootSubShotC (bool fullSpeed){
 
     while(true){
 
-      while(!shotFlag || (slowFlag == spp) || shotBan){
+      while(!shotFlag || (slowFlag == fullSpeed) || shotBan){
         yield return null;
         while(allManager.pauseFlag){
           yield return null;
@@ -406,11 +406,11 @@ public class PlayerController : Basic {
   }
 
   //アイスシールド
-  private IEnumerator ShootSubShotD (bool spp){
+  private IEnumerator ShootSubShotD (bool fullSpeed){
 
     while(true){
 
-      while(!shotFlag || (slowFlag == spp) || shotBan){
+      while(!shotFlag || (slowFlag == fullSpeed) || shotBan){
         yield return null;
         while(allManager.pauseFlag){
           yield return null;
@@ -450,7 +450,7 @@ public class PlayerController : Basic {
 
       // The shield pair lives only while this mode keeps firing and is deleted as soon as the shot
       // key, speed mode or ban changes.
-      while(shotFlag && (slowFlag != spp) && !shotBan){
+      while(shotFlag && (slowFlag != fullSpeed) && !shotBan){
         yield return null;
         while(allManager.pauseFlag){
           yield return null;
@@ -498,17 +498,17 @@ public class PlayerController : Basic {
           if(distance <= 0 && bullet.deleteToBomb){
             enemy.DeleteBullet();
             if(enemy.deletedFlag){
-              Bullet g = stage.CreateItem(x, y, 57, 5);
-              g.SetAlpha(191);
-              g.SetLayer(48);
+              Bullet newItem = stage.CreateItem(x, y, 57, 5);
+              newItem.SetAlpha(191);
+              newItem.SetLayer(48);
             }
           }else{
             float sumSpeed = enemy.GetMaxSpeed() + maxSpeed;
             // Frames until the two could touch if both close at full speed, clamped to 1..60. For
             // example, a gap of 30 with speeds 4 and 2 gives a wait of 5. The check then sleeps
             // for that long instead of running every frame.
-            int tmpWait = Mathf.FloorToInt(distance/sumSpeed);
-            collisionWait = Mathf.Min(collisionWait, tmpWait);
+            int minCollisionWait = Mathf.FloorToInt(distance/sumSpeed);
+            collisionWait = Mathf.Min(collisionWait, minCollisionWait);
             collisionWait = Mathf.Max(collisionWait, 1);
           }
 
@@ -627,7 +627,7 @@ public class PlayerController : Basic {
 
         allManager.soundController.PlaySoundEffect(4);
         float bulletAngleA = shootAngle + 90;
-        float bulletTmpNumA = -16;
+        float bulletOffsetA = -16;
 
         for(int k =0; k < 9; k++){
 
@@ -636,12 +636,12 @@ public class PlayerController : Basic {
           }else{
             id = 9;
           }
-          Bullet bullet = CreateShot(positionX + stage.Cos(bulletAngleA) * bulletTmpNumA, positionY + stage.Sin(bulletAngleA) * bulletTmpNumA, 1, shootAngle, 8, id, 16, -4, true);
+          Bullet bullet = CreateShot(positionX + stage.Cos(bulletAngleA) * bulletOffsetA, positionY + stage.Sin(bulletAngleA) * bulletOffsetA, 1, shootAngle, 8, id, 16, -4, true);
           bullet.SetBlender(1);
           bullet.SetSize(3);
           bullet.SetSpeed(1, 1, 10);
           bullet.SetAcceleration(0.1f);
-          bulletTmpNumA += 4;
+          bulletOffsetA += 4;
         }
 
         shootAngle += 60;
@@ -724,14 +724,14 @@ public class PlayerController : Basic {
 
   }
 
-  private IEnumerator BombCSub (Bullet bullet, Bullet bullet2){
+  private IEnumerator BombCSub (Bullet bullet, Bullet centerBullet){
 
     bullet.SetBlender(material);
     bullet.transform.localScale = new Vector2(0.75f, 0.75f);
     bullet.SetSize(5);
 
-    float x = bullet2.GetPositionX();
-    float y = bullet2.GetPositionY();
+    float x = centerBullet.GetPositionX();
+    float y = centerBullet.GetPositionY();
     float speed = bullet.GetSpeed();
 
     // Bomb arrows get a 512 margin so the orbit can swing far off screen without being culled.
@@ -745,7 +745,7 @@ public class PlayerController : Basic {
         yield break;
       }
 
-      if(bullet2 == null){
+      if(centerBullet == null){
         yield break;
       }
 
@@ -753,7 +753,7 @@ public class PlayerController : Basic {
       // original speed and the angle advances 0.3. Speed is set to 0 so only this positioning
       // moves it.
       float circleAngle = stage.Atan2(y - bullet.GetPositionY(), x - bullet.GetPositionX());
-      float circleDistance = stage.GetDistance(bullet, bullet2);
+      float circleDistance = stage.GetDistance(bullet, centerBullet);
 
       circleDistance += speed;
       circleAngle += 0.3f;
@@ -788,9 +788,9 @@ public class PlayerController : Basic {
 
     }
 
-    // work is reset after the four sub-coroutines start. They yield before reaching their
-    // increment, so the reset cannot swallow a count.
-    work = 0;
+    // finishedBombDSubs is reset after the four sub-coroutines start. They yield before reaching
+    // their increment, so the reset cannot swallow a count.
+    finishedBombDSubs = 0;
 
     for(int i = 0; i < 20; i++){
       yield return null;
@@ -801,9 +801,9 @@ public class PlayerController : Basic {
 
     bombFlag = false;
 
-    // Bomb use stays locked until all four BombDSub pieces have ended and each added 1 to work.
-    // bombFlag is cleared earlier, after 20 frames.
-    while(work < 4){
+    // Bomb use stays locked until all four BombDSub pieces have ended and each added 1 to
+    // finishedBombDSubs. bombFlag is cleared earlier, after 20 frames.
+    while(finishedBombDSubs < 4){
       allManager.soundController.PlaySoundEffect(0);
       yield return null;
       while(allManager.pauseFlag){
@@ -837,9 +837,10 @@ public class PlayerController : Basic {
       while(allManager.pauseFlag){
         yield return null;
       }
-      // The carrier may be deleted during its 20-frame flight. Returning here still adds to work.
+      // The carrier may be deleted during its 20-frame flight. Returning here still counts it in
+      // finishedBombDSubs.
       if(bullet.deletedFlag){
-        work += 1;
+        finishedBombDSubs += 1;
         yield break;
       }
     }
@@ -859,7 +860,7 @@ public class PlayerController : Basic {
     }
 
     // Reached only when the carrier is gone. BombD waits for four of these.
-    work += 1;
+    finishedBombDSubs += 1;
 
   }
 
@@ -950,8 +951,8 @@ public class PlayerController : Basic {
 
   protected IEnumerator ShotEffect() {
 
-    GameObject row = Instantiate(effect, transform.position, transform.rotation);
-    ParticleSystem particle = row.GetComponent<ParticleSystem>();
+    GameObject shotEffect = Instantiate(effect, transform.position, transform.rotation);
+    ParticleSystem particle = shotEffect.GetComponent<ParticleSystem>();
 
     for(int i = 0; i < 60; i++) {
 
@@ -968,7 +969,7 @@ public class PlayerController : Basic {
       }
     }
 
-    Destroy(row, 0);
+    Destroy(shotEffect, 0);
 
   }
 
