@@ -81,8 +81,8 @@ public class Danmaku01 : Danmaku
         {
             angle = 90 - anglePoint;
         }
-        int speed = 7 + Rank(2);
-        for (int i = 0; i < speed; i++)
+        int bulletsPerRing = 7 + Rank(2);
+        for (int i = 0; i < bulletsPerRing; i++)
         {
             float x = enemy.GetPositionX() + Cos(angle) * (16 + count * 4);
             float y = enemy.GetPositionY() - 16 + Sin(angle) * (16 + count * 4);
@@ -109,8 +109,8 @@ public class Danmaku01 : Danmaku
             }
             bullet.SetAcceleration(velocity - 0.2f);
             bullet.SetMaxSpeed(1.5f + velocity * 5f);
-            // Spreads the bullets evenly; speed is the bullet count here, not a speed.
-            angle += 360f / speed;
+            // Spreads the bullets evenly around the ring.
+            angle += 360f / bulletsPerRing;
         }
     }
 }

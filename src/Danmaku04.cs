@@ -86,66 +86,66 @@ public class Danmaku04 : Danmaku
         {
             angle = 90 - anglePoint;
         }
-        int speed = 8;
+        int bulletsPerRing = 8;
         // Rank 3 or more starts at 20 bullets and drops to 11; ranks 2 and 1 start lower.
         if (rank >= 3)
         {
             if (stage.GetSpellFrame() < 360)
             {
-                speed = 20;
+                bulletsPerRing = 20;
             }
             else if (stage.GetSpellFrame() < 720)
             {
-                speed = 17;
+                bulletsPerRing = 17;
             }
             else if (stage.GetSpellFrame() < 1440)
             {
-                speed = 14;
+                bulletsPerRing = 14;
             }
             else if (stage.GetSpellFrame() < 2880)
             {
-                speed = 11;
+                bulletsPerRing = 11;
             }
         }
         else if (rank >= 2)
         {
             if (stage.GetSpellFrame() < 360)
             {
-                speed = 16;
+                bulletsPerRing = 16;
             }
             else if (stage.GetSpellFrame() < 720)
             {
-                speed = 14;
+                bulletsPerRing = 14;
             }
             else if (stage.GetSpellFrame() < 1440)
             {
-                speed = 12;
+                bulletsPerRing = 12;
             }
             else if (stage.GetSpellFrame() < 2880)
             {
-                speed = 10;
+                bulletsPerRing = 10;
             }
         }
         else if (rank >= 1)
         {
             if (stage.GetSpellFrame() < 360)
             {
-                speed = 12;
+                bulletsPerRing = 12;
             }
             else if (stage.GetSpellFrame() < 720)
             {
-                speed = 11;
+                bulletsPerRing = 11;
             }
             else if (stage.GetSpellFrame() < 1440)
             {
-                speed = 10;
+                bulletsPerRing = 10;
             }
             else if (stage.GetSpellFrame() < 2880)
             {
-                speed = 9;
+                bulletsPerRing = 9;
             }
         }
-        for (int i = 0; i < speed; i++)
+        for (int i = 0; i < bulletsPerRing; i++)
         {
             float x = enemy.GetPositionX() + Cos(angle) * (16 + count * 4);
             float y = enemy.GetPositionY() - 16 + Sin(angle) * (16 + count * 4);
@@ -193,7 +193,7 @@ public class Danmaku04 : Danmaku
             bullet.SetAcceleration(0.1f);
             bullet.SetMaxSpeed(3.5f);
             bullet.SetLayer(51);
-            angle += 360f / speed;
+            angle += 360f / bulletsPerRing;
         }
     }
 

@@ -76,8 +76,8 @@ public class Danmaku13 : Danmaku
             angle = 90 - anglePoint;
         }
         // Bullets per ring; 5 at rank 0, 3 more per rank step.
-        int speed = 5 + Rank(3);
-        for (int i = 0; i < speed; i++)
+        int bulletsPerRing = 5 + Rank(3);
+        for (int i = 0; i < bulletsPerRing; i++)
         {
             float x = enemy.GetPositionX() + Cos(angle) * 24f;
             float y = enemy.GetPositionY() - 16 + Sin(angle) * 24f;
@@ -103,7 +103,7 @@ public class Danmaku13 : Danmaku
             bullet.SetAcceleration(0.05f);
             bullet.SetMaxSpeed(3.2f);
             StartCoroutine(BulletAfter(bullet, flag));
-            angle += 360f / speed;
+            angle += 360f / bulletsPerRing;
         }
     }
 

@@ -102,8 +102,8 @@ public class Danmaku23 : Danmaku
         {
             angle = 90 - anglePoint;
         }
-        int speed = 8 + Rank(1);
-        for (int i = 0; i < speed; i++)
+        int bulletsPerRing = 8 + Rank(1);
+        for (int i = 0; i < bulletsPerRing; i++)
         {
             float x = enemy.GetPositionX() + Cos(angle) * 16;
             float y = enemy.GetPositionY() - 16 + Sin(angle) * 16;
@@ -129,7 +129,7 @@ public class Danmaku23 : Danmaku
             bullet.SetAcceleration(0.05f);
             bullet.SetMaxSpeed(3.2f);
             StartCoroutine(BulletAfter(bullet, flag));
-            angle += 360f / speed;
+            angle += 360f / bulletsPerRing;
         }
     }
 

@@ -117,10 +117,10 @@ public class Danmaku31 : Danmaku
         {
             angle = 90 - anglePoint;
         }
-        int speed = 12 + Rank(2);
+        int bulletsPerRing = 12 + Rank(2);
         enemyX = enemy.GetPositionX();
         enemyY = enemy.GetPositionY();
-        for (int i = 0; i < speed; i++)
+        for (int i = 0; i < bulletsPerRing; i++)
         {
             float x = enemyX + Cos(angle) * 16f;
             float y = enemyY - 16 + Sin(angle) * 16f;
@@ -141,7 +141,7 @@ public class Danmaku31 : Danmaku
             // fired.
             bullet.maxPosition = new float[] { enemyY - 360, enemyY + 480, enemyX - 360, enemyX + 360 };
             StartCoroutine(BulletAfter(bullet, flag));
-            angle += 360f / speed;
+            angle += 360f / bulletsPerRing;
         }
     }
 
