@@ -90,9 +90,9 @@ public class RankingManager : MonoBehaviour
 			reader.Close ();
 
 			save = JsonUtility.FromJson<SaveData> (newSaveStr);
-			int newCount = 0;
-			int newCount2 = 0;
-			int newCount3 = 0;
+			int rankingIndex = 0;
+			int otherDataIndex = 0;
+			int spellCardIndex = 0;
 
 			for (int i = 0; i < 4; i++)
 			{
@@ -100,19 +100,19 @@ public class RankingManager : MonoBehaviour
 				{
 					for (int k = 0; k < 10; k++)
 					{
-						save.ranking[i, j, k, 0] = save.saveRanking_name[newCount];
-						save.ranking[i, j, k, 1] = save.saveRanking_score[newCount];
-						save.ranking[i, j, k, 2] = save.saveRanking_date[newCount];
-						save.ranking[i, j, k, 3] = save.saveRanking_shotA[newCount];
-						save.ranking[i, j, k, 4] = save.saveRanking_shotB[newCount];
-						save.ranking[i, j, k, 5] = save.saveRanking_bomb[newCount];
-						newCount++;
+						save.ranking[i, j, k, 0] = save.saveRanking_name[rankingIndex];
+						save.ranking[i, j, k, 1] = save.saveRanking_score[rankingIndex];
+						save.ranking[i, j, k, 2] = save.saveRanking_date[rankingIndex];
+						save.ranking[i, j, k, 3] = save.saveRanking_shotA[rankingIndex];
+						save.ranking[i, j, k, 4] = save.saveRanking_shotB[rankingIndex];
+						save.ranking[i, j, k, 5] = save.saveRanking_bomb[rankingIndex];
+						rankingIndex++;
 					}
 
-					save.otherData[i, j, 0] = save.saveOtherData_time[newCount2];
-					save.otherData[i, j, 1] = save.saveOtherData_play[newCount2];
-					save.otherData[i, j, 2] = save.saveOtherData_clear[newCount2];
-					newCount2++;
+					save.otherData[i, j, 0] = save.saveOtherData_time[otherDataIndex];
+					save.otherData[i, j, 1] = save.saveOtherData_play[otherDataIndex];
+					save.otherData[i, j, 2] = save.saveOtherData_clear[otherDataIndex];
+					otherDataIndex++;
 				}
 			}
 
@@ -120,9 +120,9 @@ public class RankingManager : MonoBehaviour
 			{
 				for (int j = 0; j < 81; j++)
 				{
-					save.spellCardHistory[i, j, 0] = save.saveSpellCardHistory_challenge[newCount3];
-					save.spellCardHistory[i, j, 1] = save.saveSpellCardHistory_get[newCount3];
-					newCount3++;
+					save.spellCardHistory[i, j, 0] = save.saveSpellCardHistory_challenge[spellCardIndex];
+					save.spellCardHistory[i, j, 1] = save.saveSpellCardHistory_get[spellCardIndex];
+					spellCardIndex++;
 				}
 			}
 
@@ -130,14 +130,14 @@ public class RankingManager : MonoBehaviour
 			allManager.spellCard = save.config[1];
 			allManager.bgm_sound = save.config[2];
 			allManager.se_sound = save.config[3];
-			int newCount4 = 0;
+			int keyIndex = 0;
 
 			for (int i = 0; i < 2; i++)
 			{
 				for (int j = 0; j < 5; j++)
 				{
-					allManager.keyConfig[i, j] = keyTable.GetKeyCode (save.keyConfig[newCount4]);
-					newCount4++;
+					allManager.keyConfig[i, j] = keyTable.GetKeyCode (save.keyConfig[keyIndex]);
+					keyIndex++;
 				}
 			}
 
@@ -192,9 +192,9 @@ public class RankingManager : MonoBehaviour
 	public void SetSaveData ()
 	{
 		string json;
-		int newCount = 0;
-		int newCount2 = 0;
-		int newCount3 = 0;
+		int rankingIndex = 0;
+		int otherDataIndex = 0;
+		int spellCardIndex = 0;
 
 		for (int i = 0; i < 4; i++)
 		{
@@ -202,19 +202,19 @@ public class RankingManager : MonoBehaviour
 			{
 				for (int k = 0; k < 10; k++)
 				{
-					save.saveRanking_name[newCount] = (string)save.ranking[i, j, k, 0];
-					save.saveRanking_score[newCount] = (int)save.ranking[i, j, k, 1];
-					save.saveRanking_date[newCount] = (string)save.ranking[i, j, k, 2];
-					save.saveRanking_shotA[newCount] = (int)save.ranking[i, j, k, 3];
-					save.saveRanking_shotB[newCount] = (int)save.ranking[i, j, k, 4];
-					save.saveRanking_bomb[newCount] = (int)save.ranking[i, j, k, 5];
-					newCount++;
+					save.saveRanking_name[rankingIndex] = (string)save.ranking[i, j, k, 0];
+					save.saveRanking_score[rankingIndex] = (int)save.ranking[i, j, k, 1];
+					save.saveRanking_date[rankingIndex] = (string)save.ranking[i, j, k, 2];
+					save.saveRanking_shotA[rankingIndex] = (int)save.ranking[i, j, k, 3];
+					save.saveRanking_shotB[rankingIndex] = (int)save.ranking[i, j, k, 4];
+					save.saveRanking_bomb[rankingIndex] = (int)save.ranking[i, j, k, 5];
+					rankingIndex++;
 				}
 
-				save.saveOtherData_time[newCount2] = (int)save.otherData[i, j, 0];
-				save.saveOtherData_play[newCount2] = (int)save.otherData[i, j, 1];
-				save.saveOtherData_clear[newCount2] = (int)save.otherData[i, j, 2];
-				newCount2++;
+				save.saveOtherData_time[otherDataIndex] = (int)save.otherData[i, j, 0];
+				save.saveOtherData_play[otherDataIndex] = (int)save.otherData[i, j, 1];
+				save.saveOtherData_clear[otherDataIndex] = (int)save.otherData[i, j, 2];
+				otherDataIndex++;
 			}
 		}
 
@@ -222,9 +222,9 @@ public class RankingManager : MonoBehaviour
 		{
 			for (int j = 0; j < 81; j++)
 			{
-				save.saveSpellCardHistory_challenge[newCount3] = (int)save.spellCardHistory[i, j, 0];
-				save.saveSpellCardHistory_get[newCount3] = (int)save.spellCardHistory[i, j, 1];
-				newCount3++;
+				save.saveSpellCardHistory_challenge[spellCardIndex] = (int)save.spellCardHistory[i, j, 0];
+				save.saveSpellCardHistory_get[spellCardIndex] = (int)save.spellCardHistory[i, j, 1];
+				spellCardIndex++;
 			}
 		}
 
@@ -232,14 +232,14 @@ public class RankingManager : MonoBehaviour
 		save.config[1] = allManager.spellCard;
 		save.config[2] = allManager.bgm_sound;
 		save.config[3] = allManager.se_sound;
-		int newCount4 = 0;
+		int keyIndex = 0;
 
 		for (int i = 0; i < 2; i++)
 		{
 			for (int j = 0; j < 5; j++)
 			{
-				save.keyConfig[newCount4] = keyTable.GetKeyString (allManager.keyConfig[i, j]);
-				newCount4++;
+				save.keyConfig[keyIndex] = keyTable.GetKeyString (allManager.keyConfig[i, j]);
+				keyIndex++;
 			}
 		}
 
