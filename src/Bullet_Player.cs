@@ -81,14 +81,14 @@ public class Bullet_Player : Bullet
                             }
                         }
                         float sumSpeed = enemy.GetMaxSpeed() + maxSpeed;
-                        // Frames until the nearest enemy could reach the shot at both top speeds;
-                        // checks are never skipped for less than 1 frame.
+                        // Frames until the nearest enemy could reach the shot at both top speeds.
                         int minCollisionWait = (int)Mathf.Floor(distance / sumSpeed);
                         collisionWait = Mathf.Min(collisionWait, minCollisionWait);
-                        collisionWait = Mathf.Max(collisionWait, 1);
                     }
                 }
             }
+            // Checks are never skipped for less than 1 frame, whether or not a live enemy was
+            // measured.
             collisionWait = Mathf.Max(collisionWait, 1);
             while (collisionWait > 0)
             {
