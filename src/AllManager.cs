@@ -407,7 +407,6 @@ public class AllManager : MonoBehaviour
         shotCount = 0;
         gotSpellCard = 0;
         continueCount = 0;
-        playFrame = 0;
         realFrame = 0;
         pauseFlag = false;
         gameOverFlag = false;
